@@ -1,0 +1,8 @@
+namespace NineWitches {
+	public enum AntiRegimeBookColor {
+		None,
+		Red,
+		Purple,
+		Green
+	}
+}

@@ -1,0 +1,6 @@
+namespace NineWitches {
+	public enum ArmsVisibility {
+		Visible,
+		Hidden
+	}
+}

@@ -1,0 +1,8 @@
+namespace NineWitches {
+	public enum AvatarCommand {
+		A,
+		B,
+		X,
+		Y
+	}
+}

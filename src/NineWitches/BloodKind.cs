@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum BloodKind {
+		None,
+		Human,
+		Creature
+	}
+}

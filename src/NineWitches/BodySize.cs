@@ -1,0 +1,9 @@
+namespace NineWitches {
+	public enum BodySize {
+		Tiny,
+		Small,
+		Average,
+		Large,
+		Huge
+	}
+}

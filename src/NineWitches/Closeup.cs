@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum Closeup {
+		Journal,
+		Passports,
+		Reliquary
+	}
+}

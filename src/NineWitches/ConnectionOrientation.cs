@@ -1,0 +1,9 @@
+using Microsoft.Xna.Framework;
+
+namespace NineWitches {
+	public enum ConnectionOrientation {
+		Front,
+		Lateral,
+		Downward
+	}
+}

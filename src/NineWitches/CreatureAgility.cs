@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum CreatureAgility {
+		Average,
+		Slow,
+		Fast
+	}
+}

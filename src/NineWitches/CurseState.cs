@@ -1,0 +1,8 @@
+namespace NineWitches {
+	public enum CurseState {
+		Inactive,
+		PreEclipse1,
+		PreEclipse2,
+		Eclipse
+	}
+}

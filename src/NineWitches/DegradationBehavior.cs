@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum DegradationBehavior {
+		None,
+		Ammo,
+		Unit
+	}
+}

@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum DoorKind {
+		Wooden,
+		Metal,
+		HeavyMetal
+	}
+}

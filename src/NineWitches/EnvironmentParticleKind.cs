@@ -1,0 +1,8 @@
+namespace NineWitches {
+	public enum EnvironmentParticleKind {
+		None,
+		Dust,
+		Rain,
+		Ritual
+	}
+}

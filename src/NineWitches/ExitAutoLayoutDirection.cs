@@ -1,0 +1,9 @@
+namespace NineWitches {
+	public enum ExitAutoLayoutDirection {
+		Manual,
+		Left,
+		Right,
+		Up,
+		Down
+	}
+}

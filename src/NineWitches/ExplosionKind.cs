@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum ExplosionKind {
+		Fire,
+		DarkParticles,
+		Mine
+	}
+}

@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum ExplosionMagnitude {
+		Small,
+		Medium,
+		Large
+	}
+}

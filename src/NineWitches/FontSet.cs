@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum FontSet {
+		Default,
+		Chinese,
+		Japanese
+	}
+}

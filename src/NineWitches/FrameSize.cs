@@ -1,0 +1,9 @@
+namespace NineWitches {
+	public enum FrameSize {
+		None,
+		Small,
+		Medium,
+		Large,
+		XL
+	}
+}

@@ -1,0 +1,9 @@
+using TinyEngine;
+
+namespace NineWitches {
+	public interface IAttackDescriptor {
+		DiceRoll Damage { get; set; }
+		ImpactType ImpactType { get; set; }
+		bool Melee { get; }
+	}
+}

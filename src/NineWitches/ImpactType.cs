@@ -1,0 +1,8 @@
+namespace NineWitches {
+	public enum ImpactType {
+		None,
+		Light,
+		High,
+		Energy
+	}
+}

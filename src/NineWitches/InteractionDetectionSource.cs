@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum InteractionDetectionSource {
+		FeetBox,
+		Area,
+		Position
+	}
+}

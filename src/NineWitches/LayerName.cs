@@ -1,0 +1,11 @@
+namespace NineWitches {
+	public enum LayerName {
+		AstralPlane,
+		Landscape,
+		BackgroundMerged,
+		BackgroundThings,
+		Foreground,
+		OverForeground,
+		Overlay,
+	}
+}

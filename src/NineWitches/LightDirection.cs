@@ -1,0 +1,9 @@
+namespace NineWitches {
+	public enum LightDirection {
+		Center,
+		Left,
+		Right,
+		Up,
+		Down
+	}
+}

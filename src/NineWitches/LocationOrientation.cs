@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum LocationOrientation {
+		Default,
+		Left,
+		Right
+	}
+}

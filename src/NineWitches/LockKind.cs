@@ -1,0 +1,8 @@
+namespace NineWitches {
+	public enum LockKind {
+		None,
+		Key,
+		Latch,
+		ElectronicMechanism
+	}
+}

@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum MarkerSize {
+		Small,
+		Medium,
+		Large
+	}
+}

@@ -1,0 +1,9 @@
+namespace NineWitches {
+	public enum Material {
+		None,
+		Flesh,
+		Metal,
+		Wood,
+		Leaf
+	}
+}

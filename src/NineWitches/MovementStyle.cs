@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum MovementStyle {
+		None,
+		Walk,
+		Floating
+	}
+}

@@ -1,0 +1,9 @@
+namespace NineWitches {
+	public enum MuzzleFlashStyle {
+		None,
+		HandgunSmall,
+		HandgunLarge,
+		MachineGun,
+		Shotgun
+	}
+}

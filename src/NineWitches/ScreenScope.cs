@@ -1,0 +1,6 @@
+namespace NineWitches {
+	public enum ScreenScope {
+		None,
+		Viewport
+	}
+}

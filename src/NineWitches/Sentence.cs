@@ -1,0 +1,9 @@
+namespace NineWitches {
+	public enum Sentence {
+		MoveBeads,
+		GoToOutskirts,
+		PickupKey,
+		PickupPhoto,
+		SelectNumber
+	}
+}

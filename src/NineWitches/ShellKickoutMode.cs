@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum ShellKickoutMode {
+		None,
+		OnUse,
+		AfterUse,
+	}
+}

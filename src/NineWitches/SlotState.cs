@@ -1,0 +1,7 @@
+namespace NineWitches {
+	public enum SlotState {
+		Empty,
+		Used,
+		Obsolete
+	}
+}

@@ -1,0 +1,11 @@
+namespace SylaTo
+{
+	/// <summary>
+	/// Load is the zero value and the default action.
+	/// </summary>
+	public enum SaveFileAction
+	{
+		Load,
+		Save,
+	}
+}

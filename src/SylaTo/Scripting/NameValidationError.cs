@@ -1,0 +1,11 @@
+namespace SylaTo.Scripting
+{
+	public enum NameValidationError
+	{
+		None,
+		Null,
+		Empty,
+		InvalidCharacters,
+		ReservedWord
+	}
+}
