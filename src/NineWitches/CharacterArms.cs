@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using System;
 using System.Globalization;
 using TinyEngine;
-using TinyEngine.Graphics;
 
 namespace NineWitches
 {

@@ -36,26 +36,26 @@ namespace NineWitches
             PivotOrigin = RectanglePoint.Bottom;
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public BloodKind BloodKind { get; set; } = BloodKind.Human;
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public HealthMeterVisibility HealthMeterVisibility { get; set; } = HealthMeterVisibility.OnHit;
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public bool IsHittable { get; set; } = true;
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public bool IsTerrainSensitive { get; set; } = true;
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public Material Material { get; set; } = Material.Flesh;
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public float MoveSoundPitchFactor { get; set; } = 1F;
         public bool ShowTerrainParticlesWhenRunningOnly { get; set; } = true;
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public BodySize Size { get; set; } = BodySize.Average;
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public float StepDurationFactor { get; set; } = 1F;
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public float StepHeight { get; set; } = 1.8F;
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public bool UseTerrainSounds { get; set; } = true;
 
         private void InvalidateEnemy()
@@ -693,16 +693,16 @@ namespace NineWitches
             get { return CanBeHit && MaximumHealth > 0; }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public DamageableThing CustomEnemy { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public Rectangle DeadInteractionArea { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public SoundCue DeathSound { get; set; }
         
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public int DeathDepthOffset { get; set; }
 
         public override string DefaultAnimationName
@@ -717,7 +717,7 @@ namespace NineWitches
             get { return base.Depth + ((IsDead && !IsPlayingAnimation) ? DeathDepthOffset : 0); }
         }
         
-        [Scripting.TinyMethod(Scripting.CodingContext.Execution)]
+        [SylaTo.Scripting.TinyMethod(SylaTo.Scripting.CodingContext.Execution)]
         public void Die(DamageStats damageStats)
         {
             Controller?.Stop();
@@ -749,7 +749,7 @@ namespace NineWitches
             }
             // The death script runs only once: it is cleared before it is queued, so a later death
             // after a revive does not fire it again.
-            Scripting.Script onDieEvent = OnDieEvent;
+            SylaTo.Scripting.Script onDieEvent = OnDieEvent;
             if (onDieEvent != null)
             {
                 OnDieEvent = null;
@@ -966,7 +966,7 @@ namespace NineWitches
             get { return Enemy != null; }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public int Health
         {
             get { return health; }
@@ -991,19 +991,19 @@ namespace NineWitches
             }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public Vector2 HealthMeterOffset { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public float HealthRatio
         {
             get { return maximumHealth != 0 ? (float)health / (float)maximumHealth : 0; }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public bool HellImmunity { get; set; }
 
-        [Scripting.TinyMethod(Scripting.CodingContext.Execution)]
+        [SylaTo.Scripting.TinyMethod(SylaTo.Scripting.CodingContext.Execution)]
         public void HideHealthMeter()
         {
             healthMeter?.Hide();
@@ -1011,13 +1011,13 @@ namespace NineWitches
 
         public int HitCount { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public SoundCue HitSound { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public bool IgnoreHitAnimation { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public bool KeepTarget { get; set; }
 
         public override RectangleF InteractionBox
@@ -1043,7 +1043,7 @@ namespace NineWitches
             get { return Enemy != null && IsAdjacentTo(Enemy); }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public bool IsAlive
         {
             get { return !IsDead; }
@@ -1054,10 +1054,10 @@ namespace NineWitches
             get { return hitColorTween != null && hitColorTween.IsRunning; }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public bool IsCannonFodder { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public bool IsCombating { get; private set; }
 
         public virtual bool IsCreature
@@ -1065,7 +1065,7 @@ namespace NineWitches
             get { return false; }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         [PersistentProperty(null, null, false)]
         public bool IsDead
         {
@@ -1133,7 +1133,7 @@ namespace NineWitches
             get { return Material != Material.Leaf; }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public int MaximumHealth
         {
             get { return maximumHealth; }
@@ -1157,7 +1157,7 @@ namespace NineWitches
             }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public string MoveAnimationName
         {
             get { return moveAnimationName; }
@@ -1171,7 +1171,7 @@ namespace NineWitches
             }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public MovementStyle MovementStyle 
         {
             get { return movementStyle; }
@@ -1194,20 +1194,20 @@ namespace NineWitches
             }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.ThingDeclaration)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.ThingDeclaration)]
         public SoundCue MoveSound { get; set; }
 
         public float MoveTweenOffset
         { get { return walkMovementTween.IsRunning && !IsDead ? walkMovementTween.CurrentValue : 0; } }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Execution)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Execution)]
         [PersistentProperty(null, null, false)]
-        public Scripting.Script OnDieEvent { get; set; }
+        public SylaTo.Scripting.Script OnDieEvent { get; set; }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public bool ProjectileImmunity { get; set; }
 
-        [Scripting.TinyMethod(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyMethod(SylaTo.Scripting.CodingContext.Any)]
         public bool Reheal()
         {
             if (!IsDead && Health < MaximumHealth)
@@ -1218,7 +1218,7 @@ namespace NineWitches
             return false;
         }
 
-        [Scripting.TinyMethod(Scripting.CodingContext.Execution)]
+        [SylaTo.Scripting.TinyMethod(SylaTo.Scripting.CodingContext.Execution)]
         public void Revive()
         {
             // Health is restored before IsDead is cleared; IsDead is still true here, and the
@@ -1230,7 +1230,7 @@ namespace NineWitches
             IsDead = false;
         }
 
-        [Scripting.TinyMethod(Scripting.CodingContext.Execution)]
+        [SylaTo.Scripting.TinyMethod(SylaTo.Scripting.CodingContext.Execution)]
         public void ShowHealthMeter()
         {
             if (Health == 0 || HealthMeterVisibility == HealthMeterVisibility.Never)
@@ -1245,7 +1245,7 @@ namespace NineWitches
             healthMeter.Show(vanishCooldownDuration);
         }
 
-        [Scripting.TinyMethod(Scripting.CodingContext.Execution)]
+        [SylaTo.Scripting.TinyMethod(SylaTo.Scripting.CodingContext.Execution)]
         public void ShowVanishEffect()
         {
             var effect = new VisualEffects.CreatureVanishEffect();
@@ -1273,7 +1273,7 @@ namespace NineWitches
             }
         }
 
-        [Scripting.TinyProperty(Scripting.CodingContext.Any)]
+        [SylaTo.Scripting.TinyProperty(SylaTo.Scripting.CodingContext.Any)]
         public string StandAnimationName
         {
             get { return standAnimationName; }

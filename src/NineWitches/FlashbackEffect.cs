@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;
 using TinyEngine;
-using TinyEngine.Graphics;
 
 namespace NineWitches
 {

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using SylaTo;
-using SylaTo.GameData;
 using SylaTo.Scripting;
 using TinyEngine;
 

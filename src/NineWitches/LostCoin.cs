@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using TinyEngine;
 using SylaTo.Scripting;
 using SylaTo;
-using SylaTo.Inventory;
 
 namespace NineWitches
 {

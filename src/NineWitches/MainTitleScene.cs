@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using NineWitches.UI;
+using SylaTo;
 using TinyEngine;
 
 namespace NineWitches

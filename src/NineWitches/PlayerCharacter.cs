@@ -8,7 +8,6 @@ using System.Linq;
 using SylaTo;
 using SylaTo.Scripting;
 using TinyEngine;
-using TinyEngine.Graphics;
 
 namespace NineWitches
 {
@@ -85,7 +84,7 @@ namespace NineWitches
 
         #region Private Methods
 
-        private void BeginOutcome(Scripting.Script script)
+        private void BeginOutcome(SylaTo.Scripting.Script script)
         {
             if (script != null)
             {
@@ -315,7 +314,7 @@ namespace NineWitches
         /// Return any script associated to the character when interacting with an interactive target
         /// </summary>
         /// <param name="target">The target to get the script from</param>
-        protected virtual Scripting.Script GetCustomOutcomeScript(InteractiveThing target)
+        protected virtual SylaTo.Scripting.Script GetCustomOutcomeScript(InteractiveThing target)
         {
             return null;
         }
@@ -1027,7 +1026,7 @@ namespace NineWitches
                 return false;
             }
 
-            Scripting.Script script = null;
+            SylaTo.Scripting.Script script = null;
 
             // The first check always passes since script starts null. The lookup order is
             // character-specific, then target in its current state, then target in any state, then

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using TinyEngine;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using Microsoft.Xna.Framework.Input;
 
 namespace NineWitches

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using SylaTo;
-using SylaTo.DiceCup;
 using SylaTo.Scripting;
 using TinyEngine;
 

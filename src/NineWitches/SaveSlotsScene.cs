@@ -4,7 +4,7 @@ using NineWitches.UI;
 using System;
 using System.Collections.Generic;
 using SylaTo;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches

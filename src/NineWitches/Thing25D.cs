@@ -4,8 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using SylaTo;
-using SylaTo.Logic;
-using SylaTo.Render;
 using SylaTo.Scripting;
 using TinyEngine;
 

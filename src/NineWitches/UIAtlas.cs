@@ -1,8 +1,7 @@
 using Microsoft.Xna.Framework.Content;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using System;
 using System.Collections.ObjectModel;
-using SylaTo.InventoryObjects;
 using TinyEngine;
 
 namespace NineWitches

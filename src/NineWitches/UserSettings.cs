@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml;
 using SylaTo;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches

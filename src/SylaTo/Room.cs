@@ -185,7 +185,7 @@ namespace SylaTo
             // Any existing animations are replaced by one animation, named by the empty string,
             // holding a single background frame.
             Animations.Clear();
-            SpriteAnimationFrameCollection frames = Animations.Add(string.Empty).Frames;
+            AnimationFrameCollection frames = Animations.Add(string.Empty).Frames;
             frames.Add(name, 1000);
         }
 

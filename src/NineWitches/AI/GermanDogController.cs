@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using NineWitches.Characters;
 using SylaTo;
-using SylaTo.Dialogs;
 using TinyEngine;
 
 namespace NineWitches.AI

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using NineWitches.Input;
 using NineWitches.Items;
-using NineWitches.Sessions;
 using SylaTo.Scripting;
 using TinyEngine;
 

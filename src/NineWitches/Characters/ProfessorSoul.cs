@@ -2,13 +2,11 @@ using Microsoft.Xna.Framework;
 using NineWitches.Characters;
 using NineWitches.Effects;
 using NineWitches.Input;
-using NineWitches.Sessions;
 using NineWitches.VisualEffects;
 using System;
 using SylaTo;
 using SylaTo.Scripting;
 using TinyEngine;
-using Common = SylaTo.Common;
 
 namespace NineWitches.Characters
 {
@@ -348,7 +346,7 @@ namespace NineWitches.Characters
                 {
                     // Talking is only offered for characters that allow the suggestion action;
                     // anything else falls back to the empty command.
-                    if (this.InteractiveTarget is Characters.Character c && c.AllowSuggestionAction)
+                    if (this.InteractiveTarget is Character c && c.AllowSuggestionAction)
                         return GameInputBinding.AvatarTalk;
                 }
             }
@@ -488,7 +486,7 @@ namespace NineWitches.Characters
 
             // Talking to a real character starts a suggestion routine named after the character,
             // or a fallback, unless suggestion is disabled.
-            if (this.InteractiveTarget is Characters.Character ch && ch.Verb == InteractionVerb.Talk && ch.Plane == Plane.Real && !NWGame.Session.IsSuggestionInProgress)
+            if (this.InteractiveTarget is Character ch && ch.Verb == InteractionVerb.Talk && ch.Plane == Plane.Real && !NWGame.Session.IsSuggestionInProgress)
             {
                 Script routine;
 

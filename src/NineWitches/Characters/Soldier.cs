@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using NineWitches.AI;
 using NineWitches.AI.Controllers;
-using NineWitches.Duel;
 using NineWitches.Items;
-using NineWitches.Sessions;
 using SylaTo.Scripting;
 
 namespace NineWitches.Characters

@@ -1,6 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches.Input

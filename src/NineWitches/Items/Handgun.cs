@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using NineWitches.Combat;
 using SylaTo.Scripting;
 
 namespace NineWitches.Items

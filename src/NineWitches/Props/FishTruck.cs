@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using SylaTo;
 using SylaTo.Scripting;
 using TinyEngine;
 

@@ -1,3 +1,4 @@
+using SylaTo;
 using SylaTo.Scripting;
 using TinyEngine;
 

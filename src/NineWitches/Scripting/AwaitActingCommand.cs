@@ -53,7 +53,7 @@ internal sealed class AwaitActingCommand : AwaitableCommand
         character.BeginActing();
         character.PlayAnimation(animation.Name, HasFlag(Statement.LoopedFlag),
             HasFlag(Statement.ReverseFlag) ?
-            AnimationDirection.Backwards : AnimationDirection.Forwards);
+            AnimationDirection.Reverse : AnimationDirection.Forward);
     }
 
     protected override void OnExecutionCompleted()

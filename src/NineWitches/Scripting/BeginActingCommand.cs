@@ -30,7 +30,7 @@ namespace NineWitches.Scripting
             if (animation == null) return;
             // Acting starts before the animation is played.
             actor.BeginActing();
-            actor.PlayAnimation(animation.Name, HasFlag(SylaTo.Scripting.Statement.LoopedFlag), HasFlag(SylaTo.Scripting.Statement.ReverseFlag) ? TinyEngine.AnimationDirection.Backward : TinyEngine.AnimationDirection.Forward, HasFlag(SylaTo.Scripting.Statement.RandomFlag));
+            actor.PlayAnimation(animation.Name, HasFlag(SylaTo.Scripting.Statement.LoopedFlag), HasFlag(SylaTo.Scripting.Statement.ReverseFlag) ? TinyEngine.AnimationDirection.Reverse : TinyEngine.AnimationDirection.Forward, HasFlag(SylaTo.Scripting.Statement.RandomFlag));
         }
         #endregion Protected methods
     }

@@ -3,9 +3,9 @@ using Microsoft.Xna.Framework.Graphics;
 using System;
 using System.Collections.Generic;
 using SylaTo;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
-using static NineWitches.UI.MenuScreenScene;
+using static NineWitches.MenuScreenScene;
 
 namespace NineWitches.UI
 {

@@ -35,7 +35,7 @@ namespace NineWitches.UI
         public HUD()
         {
             // The symbol has one unnamed animation, which is the one it plays by default.
-            SpriteFrameCollection frames = suggestibleSymbol.Animations.Add(string.Empty).Frames;
+            AnimationFrameCollection frames = suggestibleSymbol.Animations.Add(string.Empty).Frames;
             frames.AddSequence("SuggestibleSymbol", 500, 1, 4, "00");
 
             // The symbol pulses between 60% and 30% white with a 500 ms cubic ease; -1 is passed

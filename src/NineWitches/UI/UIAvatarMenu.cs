@@ -1,5 +1,5 @@
 using Microsoft.Xna.Framework;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using System;
 using TinyEngine;
 

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using System;
 using SylaTo;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SylaTo;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches.UI

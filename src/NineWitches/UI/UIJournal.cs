@@ -2,12 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using NineWitches.Audio;
 using TinyEngine;
-using TinyEngine.Audio;
-using TinyEngine.Input;
-using TinyEngine.UI;
-using static ColorPalette;
+using static NineWitches.ColorPalette;
 
 namespace NineWitches.UI
 {

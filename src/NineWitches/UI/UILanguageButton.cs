@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TinyEngine;
-using TinyEngine.Scripting;
 
 namespace NineWitches.UI
 {

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using NineWitches.UI.Menu;
 using System;
 using SylaTo;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches.UI

@@ -4,7 +4,7 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SylaTo;
-using SylaTo.PlatformBridge;
+using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches.UI

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using TinyEngine;
-using TinyEngine.Graphics;
 
 namespace NineWitches.VisualEffects
 {

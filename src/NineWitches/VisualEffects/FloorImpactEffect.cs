@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using TinyEngine;
-using TinyEngine.Graphics;
 
 namespace NineWitches.VisualEffects
 {

@@ -21,6 +21,14 @@ namespace SylaTo.Scripting
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="TinyPropertyAttribute"/> class for the default
+		/// context, <see cref="CodingContext.Any"/>.
+		/// </summary>
+		public TinyPropertyAttribute() : this(CodingContext.Any)
+		{
+		}
+
+		/// <summary>
 		/// Gets the property coding context.
 		/// </summary>
 		public CodingContext Context { get; private set; }

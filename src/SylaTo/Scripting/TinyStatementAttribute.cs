@@ -29,6 +29,15 @@ namespace SylaTo.Scripting
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="TinyStatementAttribute"/> class for the default
+		/// context, <see cref="CodingContext.Any"/>.
+		/// </summary>
+		/// <param name="statementName">The name of the statement that will be used in game world scripts.</param>
+		public TinyStatementAttribute(string statementName) : this(statementName, CodingContext.Any)
+		{
+		}
+
+		/// <summary>
 		/// Gets the statement coding context.
 		/// </summary>
 		public CodingContext Context { get; private set; }
