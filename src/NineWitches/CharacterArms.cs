@@ -49,7 +49,7 @@ namespace NineWitches
             // Frame names are numbered from 01 with the invariant culture, e.g. the third frame of
             // "Carry" becomes "Arms-Carry03".
             var frameName = "Arms-" + animation + (spriteAnimation.Frames.Count + 1).ToString("00", CultureInfo.InvariantCulture);
-            spriteAnimation.Frames.Add(frameName, duration, grip);
+            spriteAnimation.Frames.Add(frameName, duration, grip, -1);
         }
 
         // ------------------------------------------------------------------

@@ -49,7 +49,7 @@ namespace NineWitches
             BloodKind = BloodKind.Creature;
             // One DamageStats object is reused for every peck; only impact type and amount change
             // per hit.
-            damageStats = new DamageStats(this, immobilize: true);
+            damageStats = new DamageStats(this, melee: true);
             DeathSound = SoundHelper.GetSoundCue(SoundCueName.CreatureDeath);
             HealthMeterVisibility = HealthMeterVisibility.Hidden;
             HitSound = SoundHelper.GetSoundCue(SoundCueName.CreaturePain);

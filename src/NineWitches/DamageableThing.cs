@@ -353,7 +353,7 @@ namespace NineWitches
             // The walk or float bob is applied only for drawing: PositionY is lifted before the
             // base draw and restored afterwards, so the logical position used by movement and
             // collision is left unchanged. Both adjustments must stay symmetric.
-            if (MovementStyle != MovementStyle.Static)
+            if (MovementStyle != MovementStyle.None)
             {
                 PositionY = PositionY - MoveTweenOffset; 
             }
@@ -367,7 +367,7 @@ namespace NineWitches
                 healthMeter?.Draw(gameTime);
             }
 
-            if (MovementStyle != MovementStyle.Static)
+            if (MovementStyle != MovementStyle.None)
             {
                 PositionY = PositionY + MoveTweenOffset;
             }
@@ -639,7 +639,7 @@ namespace NineWitches
             {
                 // Things on another plane, dead things, and session game over all block hits;
                 // things with no health can still be hit when they are cannon fodder.
-                if (NWGame.Session.IsGameOver || IsDead || Plane != Plane.Anywhere || !IsHittable)
+                if (NWGame.Session.IsGameOver || IsDead || Plane != Plane.Earth || !IsHittable)
                 {
                     return false;
                 }
@@ -895,14 +895,14 @@ namespace NineWitches
 
             // DiceBag.Dice10 rolling three or less gives roughly a 30% ricochet chance, assuming a
             // ten-sided die from one to ten; it applies only to non-flesh, defined materials.
-            if (allowRicochets && DiceBag.Dice10.Roll() <= 3 && Material != Material.Flesh && Material != Material.Undefined)
+            if (allowRicochets && DiceBag.Dice10.Roll() <= 3 && Material != Material.Flesh && Material != Material.None)
             {
                 PlaySoundCue(SoundCueName.Ricochet);
             }
 
             // A zero impact position means "no impact point", which is what the shorter GetHit
             // overloads pass.
-            if (impactPosition != Vector2.Zero && Material != Material.Undefined)
+            if (impactPosition != Vector2.Zero && Material != Material.None)
             {
                 var effect = NWGame.Session.HitImpacts.Pop();
                 if (effect != null)
@@ -929,7 +929,7 @@ namespace NineWitches
                     {
                         // The floating damage number sits 8 pixels above the top of the bounding
                         // box to clear the health meter, or 1 pixel when the meter is never shown.
-                        effect.Start(BoundingBox.GetPoint(RectanglePoint.Top, 0f, HealthMeterVisibility == HealthMeterVisibility.Never ? -1 : -8), BloodKind, damageStats.Amount);
+                        effect.Start(BoundingBox.GetPoint(RectanglePoint.Top, 0f, HealthMeterVisibility == HealthMeterVisibility.Hidden ? -1 : -8), BloodKind, damageStats.Amount);
                         AddVisualEffect(effect);
                     }
                 }
@@ -1233,7 +1233,7 @@ namespace NineWitches
         [SylaTo.Scripting.TinyMethod(SylaTo.Scripting.CodingContext.Execution)]
         public void ShowHealthMeter()
         {
-            if (Health == 0 || HealthMeterVisibility == HealthMeterVisibility.Never)
+            if (Health == 0 || HealthMeterVisibility == HealthMeterVisibility.Hidden)
             {
                 return;
             }

@@ -34,7 +34,7 @@ namespace NineWitches
         public Dog(string name) : base(name)
         {
             // Reused for every bite; only impact type and amount change per hit.
-            this.damageStats = new DamageStats(this, immobilize: true);
+            this.damageStats = new DamageStats(this, melee: true);
             UseTerrainSounds = false;
             Size = BodySize.Small;
             // Speed changes ease in over 500 ms.

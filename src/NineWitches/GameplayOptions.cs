@@ -4,6 +4,7 @@ using TinyEngine;
 namespace NineWitches {
 	[Flags()]
 	public enum GameplayOptions {
+		None = 0,
 		/// <summary>
 		/// Powers of two, so options can be combined. 2048 is not assigned.
 		/// </summary>

@@ -7,6 +7,7 @@ namespace NineWitches {
 	/// </summary>
 	[Flags()]
 	public enum HUDSceneSettings {
+		None = 0,
 		PauseScene = 1,
 		PauseMusic = 2,
 		BackgroundShade = 4,

@@ -206,9 +206,9 @@ namespace NineWitches
                 }
             }
             Vector2 edge = area.GetPoint(side, xOffset, 0);
-            if (this.Plane == Plane.Map)
+            if (this.Plane == Plane.Earth)
             {
-                // On the map plane the point is clamped into the walk area so it stays reachable.
+                // On the earth plane the point is clamped into the walk area so it stays reachable.
                 edge = this.WalkArea.Clamp(edge, ColliderBlockingLevel);
             }
 

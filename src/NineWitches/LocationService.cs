@@ -53,7 +53,7 @@ namespace NineWitches
                 // Material players never see astral things, and astral players reach only things
                 // that allow soul interaction.
                 if (thing != null && thing.CanInteract &&
-                    (requester.Plane != Plane.Material || thing.Plane != Plane.Astral) &&
+                    (requester.Plane != Plane.Earth || thing.Plane != Plane.Astral) &&
                     (requester.Plane != Plane.Astral || thing.AllowSoulInteraction))
                 {
                     if (requester.Plane == Plane.Astral)
@@ -84,7 +84,7 @@ namespace NineWitches
                                 return thing;
                         }
                     }
-                    else if (thing.InteractionDetectionSource == InteractionDetectionSource.Feet)
+                    else if (thing.InteractionDetectionSource == InteractionDetectionSource.FeetBox)
                     {
                         if (feetBox.Intersects(thing.InteractionBox))
                             return thing;

@@ -369,7 +369,7 @@ namespace NineWitches
 
             // Collects garbage only when no transition is running, so the pause is not seen as a
             // stutter in a fade.
-            if (ScreenTransition.State == TransitionState.Off)
+            if (!ScreenTransition.IsRunning)
                 GC.Collect();
         }
 
@@ -543,7 +543,7 @@ namespace NineWitches
             {
                 // Keeps the helper in line with difficulty changes made during combat: it leaves
                 // on Hard and joins on Easy. On Normal it is left as it is.
-                if (Satan.IsInRoom && CombatDifficulty == CombatDifficulty.Hard)
+                if (Satan.IsInRoom && CombatDifficulty == CombatDifficulty.Challenging)
                 {
                     DismissSatan();
                     Satan.Unparent();
@@ -1030,7 +1030,7 @@ namespace NineWitches
                     return null;
 
                 // Returns null in solo mode, for the soul, or when the avatar is outside the room.
-                if (Avatar.TeamMode == TeamMode.Solo || Avatar.IsSoul || !Avatar.IsInRoom)
+                if (Avatar.TeamMode == TeamMode.Separate || Avatar.IsSoul || !Avatar.IsInRoom)
                     return null;
 
                 return NWGame.Session.Avatar;
@@ -1252,7 +1252,7 @@ namespace NineWitches
         /// <summary>
         /// In framed mode the viewport is the frame area shifted by the camera offset.
         /// </summary>
-        public override RectangleF Viewport => Frame.Size == UIFrameSize.FullScreen ? base.Viewport : new RectangleF(Frame.FrameArea.Left + RoomCamera.Offset.X, Frame.FrameArea.Top + RoomCamera.Offset.Y, Frame.FrameArea.Width, Frame.FrameArea.Height);
+        public override RectangleF Viewport => Frame.Size == FrameSize.None ? base.Viewport : new RectangleF(Frame.FrameArea.Left + RoomCamera.Offset.X, Frame.FrameArea.Top + RoomCamera.Offset.Y, Frame.FrameArea.Width, Frame.FrameArea.Height);
 
         /// <summary>
         /// Gets or sets the Team Up level, where Akiro and Professor share the same identity.

@@ -240,8 +240,8 @@ namespace NineWitches
             RectangleF leaderBox = Location.IsMap ? leader.miniature.BoundingBox : leader.BoundingBox;
             // Spot A is behind the leader, on the side opposite its facing, pushed out by the gap;
             // spot B is the matching point on the other side.
-            Vector2 spotA = leaderBox.GetPoint(leader.IsFacingLeft ? RectanglePoint.LeftBottom : RectanglePoint.RightBottom, leader.IsFacingLeft ? gap : -gap);
-            Vector2 spotB = leaderBox.GetPoint(leader.IsFacingLeft ? RectanglePoint.RightBottom : RectanglePoint.LeftBottom, leader.IsFacingRight ? gap : -gap);
+            Vector2 spotA = leaderBox.GetPoint(leader.IsFacingLeft ? RectanglePoint.LeftBottom : RectanglePoint.RightBottom, leader.IsFacingLeft ? gap : -gap, 0);
+            Vector2 spotB = leaderBox.GetPoint(leader.IsFacingLeft ? RectanglePoint.RightBottom : RectanglePoint.LeftBottom, leader.IsFacingRight ? gap : -gap, 0);
 
             // Only spot A is clamped into the walk area; spot B is used as is.
             destination = WalkArea.Clamp(spotA, ColliderBlockingLevel);
@@ -439,7 +439,7 @@ namespace NineWitches
         /// <summary>
         /// The character can start executing an interaction command
         /// </summary>
-        public virtual bool CanPerformInteraction => (NWGame.Session.State == GameState.Normal) && (InteractiveTarget != null) && (!InteractiveTarget.IsDisabled) && (IsIdle);
+        public virtual bool CanPerformInteraction => (NWGame.Session.State == GameSessionState.Idle) && (InteractiveTarget != null) && (!InteractiveTarget.IsDisabled) && (IsIdle);
 
         /// <summary>
         /// The character can scream
@@ -844,7 +844,7 @@ namespace NineWitches
 
             if (NWGame.Session.IsAwaiting == false)
             {
-                if ((Plane == Plane.Corporeal) && !NWGame.Session.IsDisposed && IsCurrentAvatar && !IsDead)
+                if ((Plane == Plane.Earth) && !NWGame.Session.IsDisposed && IsCurrentAvatar && !IsDead)
                 {
                     // Only the living corporeal avatar holding a weapon predicts targets; an empty
                     // hit box means a target must only be faced and adjacent.
@@ -1186,7 +1186,7 @@ namespace NineWitches
 
             StopMoving();
             // Selection shows the marker at once, skipping both the idle wait and the fade.
-            if (NWGame.Session.State == GameState.Normal && (!NWGame.Session.IsAwaiting))
+            if (NWGame.Session.State == GameSessionState.Idle && (!NWGame.Session.IsAwaiting))
             {
                 ShowMarker(true);
             }

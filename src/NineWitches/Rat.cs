@@ -130,7 +130,7 @@ namespace NineWitches
 					// frame while one stays within 40.
 					if (NWGame.Session.Location.Inventory[i].DistanceTo(this) < 40 &&
 						NWGame.Session.Location.Inventory[i] is LivingThing victim &&
-						victim.Plane == Plane.Physical)
+						victim.Plane == Plane.Earth)
 					{
 						Escape();
 					}

@@ -4,11 +4,13 @@ using NineWitches.UI;
 using System;
 using System.Collections.Generic;
 using SylaTo;
-using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches
 {
+    // Inside the namespace, so these bridge properties win over the bridge types of the same name from SylaTo.
+    using static SylaTo.PlatformBridge;
+
     /// <summary>
     /// Nine-slot save/load grid, three columns by three rows; slot 0 is the autosave slot and the
     /// slots are shared by all instances.

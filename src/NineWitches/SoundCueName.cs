@@ -149,5 +149,7 @@ namespace NineWitches
 		UnequipItem,
 		WaterBubble,
 		LightningBolt,
+		FemaleVoiceLight,
+		MaleVoiceLight,
 	}
 }

@@ -21,7 +21,7 @@ namespace NineWitches
             ParticleColor = ColorPalette.GetTerrainParticleColor(terrainKind);
             // Default terrain has no footstep sound; other kinds load a "Footsteps" cue, e.g.
             // "FootstepsWaterPuddle".
-            SoundCue = terrainKind == TerrainKind.Default ? null : SoundHelper.GetSoundCue("Footsteps" + terrainKind.ToString());
+            SoundCue = terrainKind == TerrainKind.None ? null : SoundHelper.GetSoundCue("Footsteps" + terrainKind.ToString());
         }
 
         public bool AlwaysSpawnParticles

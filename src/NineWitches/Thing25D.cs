@@ -441,7 +441,7 @@ namespace NineWitches
 
             if (collider == null)
             {
-                collider = new Collider(Name, ColliderKind.Obstacle, 0);
+                collider = new Collider(Name, ColliderKind.Obstacle, 0, null);
                 // A new collider has no polygon yet, so it is forced through the vertex update
                 // below.
                 isColliderDirty = true;

@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Xml;
 using SylaTo;
-using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches
 {
+    // Inside the namespace, so these bridge properties win over the bridge types of the same name from SylaTo.
+    using static SylaTo.PlatformBridge;
+
     /// <summary>
     /// Holds the player's settings, loads and saves them as attributes of one XML element, and
     /// tracks unsaved changes.

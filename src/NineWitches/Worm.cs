@@ -33,7 +33,7 @@ namespace NineWitches
             // Move
             var jumpAnimation = this.Animations.Add("Move");
             // The move animation plays three frames of 300 ms each from the "Move" sequence.
-            jumpAnimation.Frames.AddSequence("Move", 300, 1, 3);
+            jumpAnimation.Frames.AddSequence("Move", 300, 1, 3, "00");
         }
 
         // ------------------------------------------------------------------

@@ -726,7 +726,7 @@ namespace SylaTo
                 {
                     if (CanPlayBackgroundSong)
                     {
-                        SoundEngine.PlaySong(BackgroundSongName, loop: true);
+                        SoundEngine.PlaySong(BackgroundSongName, looped: true);
                     }
                 });
             }

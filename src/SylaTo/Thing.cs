@@ -1116,14 +1116,14 @@ namespace SylaTo
             // The real position is saved so that the parallax shift affects drawing only and is
             // put back after base.OnDraw.
             var previous = Position;
-            if (ParallaxMode == ParallaxMode.Normal)
+            if (ParallaxMode == ParallaxMode.Manual)
             {
                 var cameraOffset = GameSession.Current.RoomCamera.Offset;
                 // Parallax values above 1f mean that the foreground moves faser than the
                 // background. A typical use case is to reuse the same tileset for everything.
                 Position = -cameraOffset * ParallaxRate + cameraOffset + previous;
             }
-            else // ParallaxMode.Compensated
+            else // ParallaxMode.Auto
             {
                 var roomBox = Room.BoundingBox;
                 var thingBox = BoundingBox;

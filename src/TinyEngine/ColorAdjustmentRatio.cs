@@ -63,7 +63,7 @@ namespace TinyEngine
         public override string ToString()
         {
             // The output order is r, g, b, a.
-            return $"{r},{g},{b},{a}";
+            return System.FormattableString.Invariant($"{r},{g},{b},{a}");
         }
 
         #endregion Properties

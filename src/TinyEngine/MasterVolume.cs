@@ -14,6 +14,7 @@ namespace TinyEngine
 	[Flags]
 	public enum TransitionAudioBehaviors
 	{
+		None = 0,
 		FadeSounds = 1,
 		FadeMusic = 2,
 		All = 3,

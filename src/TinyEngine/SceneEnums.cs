@@ -8,6 +8,7 @@ namespace TinyEngine
 	[Flags]
 	public enum SceneSettings
 	{
+		None = 0,
 		Background = 1,
 		KeepPreviousScenesAlive = 2,
 		HiddenWhileInactive = 4,

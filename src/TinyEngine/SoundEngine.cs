@@ -263,7 +263,7 @@ namespace TinyEngine
                     fadingSounds[i].Item1.Volume = startVolume;
                 }
             }
-            var tweenStyle = startVolume < endVolume ? TweenStyle.EaseOut : TweenStyle.EaseIn;
+            var tweenStyle = startVolume < endVolume ? TweenStyle.QuadraticEaseOut : TweenStyle.QuadraticEaseIn;
             tween.Start(tweenStyle, startVolume, endVolume, duration);
         }
         public static SongStateInfo GetCurrentSongStateInfo()

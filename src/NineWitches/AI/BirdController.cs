@@ -20,8 +20,8 @@ namespace NineWitches.AI
 
         private static bool IsThreat(DamageableThing thing)
         {
-            // Small, unsized and astral things never count as threats; only moving ones do.
-            return thing.Size != BodySize.Small && thing.Size != BodySize.Undefined &&
+            // Small, tiny and astral things never count as threats; only moving ones do.
+            return thing.Size != BodySize.Small && thing.Size != BodySize.Tiny &&
                    thing.Plane != Plane.Astral && (thing.IsMoving || thing.Tweens.IsMoving);
         }
 
@@ -60,7 +60,7 @@ namespace NineWitches.AI
             {
                 // Noise or a nearby threat within 20 units forces an immediate flight on the next
                 // transition check.
-                if (this.Location.IsNoisy || this.Host.GetNearbyThing<DamageableThing>(20f, (t) => IsThreat(t)) != null)
+                if (Location.IsNoisy || this.Host.GetNearbyThing<DamageableThing>(20f, (t) => IsThreat(t)) != null)
                 {
                     this.flyCooldown = 0;
                     this.flyAway = true;

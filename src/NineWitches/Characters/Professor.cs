@@ -163,7 +163,7 @@ namespace NineWitches.Characters
 
 			// Tests run every 3000 ms, and only outside any plane; the countdown pauses inside
 			// one.
-			if (goosebumpsTestCooldown > 0 && NWGame.Session.CurrentPlane == Plane.None)
+			if (goosebumpsTestCooldown > 0 && NWGame.Session.CurrentPlane == Plane.Earth)
 			{
 				goosebumpsTestCooldown -= gameTime.ElapsedGameTime.Milliseconds;
 

@@ -164,8 +164,8 @@ namespace NineWitches.Characters
                 base.ClampToBoundaries();
             else
             {
-                IsometricFrameSize fs = NWGame.Session.Frame.Size;
-                if (fs == IsometricFrameSize.FullRoom)
+                FrameSize fs = NWGame.Session.Frame.Size;
+                if (fs == FrameSize.None)
                     Clamp(this.Room.BoundingBox);
                 else
                 {
@@ -279,7 +279,7 @@ namespace NineWitches.Characters
             base.OnUpdate(gameTime);
 
             // Once fully faded out on the real plane the soul is detached from its parent.
-            if (this.Color == Color.Transparent && NWGame.Session.CurrentPlane == Plane.Real && this.Parent != null)
+            if (this.Color == Color.Transparent && NWGame.Session.CurrentPlane == Plane.Earth && this.Parent != null)
                 Unparent();
 
             this.perceptionAura.Update(gameTime);
@@ -415,16 +415,16 @@ namespace NineWitches.Characters
             else
             {
                 PlaySoundCue(SoundCueName.SoulVanish);
-                // For non-upward exits the fade takes half the animation, e.g. 600 ms of a 1200 ms
+                // Except for front exits the fade takes half the animation, e.g. 600 ms of a 1200 ms
                 // vanish.
-                adjustColor = connection.Orientation != ConnectionOrientation.Upward;
+                adjustColor = connection.Orientation != ConnectionOrientation.Front;
                 string aniName = adjustColor ? AnimationNames.Vanish : AnimationNames.VanishBack;
                 animation = PlayAnimation(aniName, false);
                 int totalTime = adjustColor ? (int)(((float)animation.Duration) * 0.5f) : animation.Duration;
                 this.Tweens.ColorTween = ColorTween.StartNew(TweenStyle.Linear, Color, Color.Transparent, totalTime);
             }
 
-            if (connection.Orientation == ConnectionOrientation.Upward)
+            if (connection.Orientation == ConnectionOrientation.Front)
                 this.Tweens.PositionTween = Vector2Tween.StartNew(TweenStyle.Linear, this.Position, this.Position - new Vector2(0, 5), 500);
             else
             {
@@ -486,7 +486,7 @@ namespace NineWitches.Characters
 
             // Talking to a real character starts a suggestion routine named after the character,
             // or a fallback, unless suggestion is disabled.
-            if (this.InteractiveTarget is Character ch && ch.Verb == InteractionVerb.Talk && ch.Plane == Plane.Real && !NWGame.Session.IsSuggestionInProgress)
+            if (this.InteractiveTarget is Character ch && ch.Verb == InteractionVerb.Talk && ch.Plane == Plane.Earth && !NWGame.Session.IsSuggestionInProgress)
             {
                 Script routine;
 

@@ -111,7 +111,7 @@ namespace NineWitches.Characters
 		{
 			base.OnUnloadContent();
 
-			if (NWGame.Session.CurrentPlane == Plane.None)
+			if (NWGame.Session.CurrentPlane == Plane.Earth)
 			{
 				Disappear(true);
 			}
@@ -132,7 +132,7 @@ namespace NineWitches.Characters
 						Appear(false);
 					}
 				}
-				else if (NWGame.Session.AstralPlane.State == AstralPlaneState.Exiting || NWGame.Session.AstralPlane.State == AstralPlaneState.None)
+				else if (NWGame.Session.AstralPlane.State == AstralPlaneState.Exiting || NWGame.Session.AstralPlane.State == AstralPlaneState.Inactive)
 				{
 					if (!colorTween.IsRunning || colorTween.EndValue != Color.Transparent)
 					{

@@ -50,7 +50,7 @@ namespace NineWitches.Effects {
             if (style != MuzzleFlashStyle.None && !sprite.CurrentAnimation.IsCompleted) {
                 // The pivot follows the facing, so the flash always extends forward from the
                 // projectile spawn point.
-                sprite.PivotOrigin = (Weapon.IsFacingRight ? RectanglePoint.LeftMiddle : RectanglePoint.RightMiddle);
+                sprite.PivotOrigin = (Weapon.IsFacingRight ? RectanglePoint.Left : RectanglePoint.Right);
                 sprite.Position = Weapon.ProjectileSpawnPosition;
                 sprite.Effects = Weapon.Effects;
                 sprite.Draw(gameTime);

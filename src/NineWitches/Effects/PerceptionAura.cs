@@ -57,7 +57,7 @@ namespace NineWitches.Effects {
             foreach (InteractiveThing thing in NWGame.Session.Location.Inventory.OfType<InteractiveThing>()) {
 
                 // Only things on the ground plane respond, whatever their distance.
-                if (thing.Plane != GroundPlane.Ground) {
+                if (thing.Plane != Plane.Earth) {
                     continue;
                 }
 

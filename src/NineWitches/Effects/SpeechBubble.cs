@@ -287,7 +287,7 @@ namespace NineWitches.Effects
         {
             if (State == SpeechBubbleState.Typing) // The text is growing.
             {
-                if (text.TypingState == RunningState.Finished) // The typing is finished.
+                if (text.TypingState == RunningState.Stopped) // The typing is finished.
                 {
                     EndTalking();
                     Vector2Tween? scaleTween = speechPipe.Tweens.ScaleTween;

@@ -58,8 +58,8 @@ namespace NineWitches.Environment
             // again resets the animation.
             switch (Kind)
             {
-                case WaterKind.Daylight:
-                    // Daylight water uses a smaller scaleX range (2 to 5) and leaves the foam
+                case WaterKind.Distant:
+                    // Distant water uses a smaller scaleX range (2 to 5) and leaves the foam
                     // still.
                     magnitudeTween.Start(TweenStyle.Linear, 0.003F, 0.004F, 10000, -1);
                     scaleXTween.Start(TweenStyle.Linear, 2, 5, 10000, -1);

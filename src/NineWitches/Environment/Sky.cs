@@ -207,7 +207,7 @@ namespace NineWitches.Environment
         private void UpdateClearSky(GameTime gameTime)
         {
             // If the Birds timer isn't triggered, launch it
-            if (birdsTimer.State == TinyTimerState.None) birdsTimer.Start(GameHelper.RandomNext(25000, 90000), SendBirds);
+            if (birdsTimer.State == RunningState.Stopped) birdsTimer.Start(GameHelper.RandomNext(25000, 90000), SendBirds);
             else birdsTimer.Update(gameTime);
 
             moon.Update(gameTime);
@@ -238,7 +238,7 @@ namespace NineWitches.Environment
             UpdateClearSky(gameTime);
 
             // If the Birds timer isn't triggered, launch it
-            if (birdsTimer.State == TinyTimerState.None) birdsTimer.Start(GameHelper.RandomNext(25000, 90000), SendBirds);
+            if (birdsTimer.State == RunningState.Stopped) birdsTimer.Start(GameHelper.RandomNext(25000, 90000), SendBirds);
             else birdsTimer.Update(gameTime);
         }
 

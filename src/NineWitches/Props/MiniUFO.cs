@@ -68,7 +68,7 @@ namespace NineWitches.Props
             var target = GameHelper.Random(NWGame.Session.Avatar.Position, 100);
             // Stores a random point within 100 of the avatar, clamped to the walk area, for later
             // use.
-            NWGame.Session.Map.LastAbductionPosition = NWGame.Session.Avatar.WalkArea.Clamp(target);
+            NWGame.Session.Map.LastAbductionPosition = NWGame.Session.Avatar.WalkArea.Clamp(target, NWGame.Session.Avatar.ColliderBlockingLevel);
 
             this.PositionX = NWGame.Session.Avatar.PositionX;
             // Starts just above the viewport, then eases down to 30 pixels above the avatar.

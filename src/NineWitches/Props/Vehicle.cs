@@ -18,7 +18,7 @@ namespace NineWitches.Props {
         /// <summary>
         /// Headlight sits at the front middle edge, 4 pixels lower.
         /// </summary>
-        protected override Vector2 GetLightPosition() => BoundingBox.GetPoint(IsFacingRight ? RectanglePoint.RightMiddle : RectanglePoint.LeftMiddle, offsetX: 0, offsetY: 4);
+        protected override Vector2 GetLightPosition() => BoundingBox.GetPoint(IsFacingRight ? RectanglePoint.Right : RectanglePoint.Left, offsetX: 0, offsetY: 4);
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ namespace NineWitches.Props {
             if (lights != null) {
                 // Lights pivot on the side the vehicle faces so the beam extends forward from
                 // GetLightPosition.
-                lights.PivotOrigin = IsFacingRight ? RectanglePoint.LeftMiddle : RectanglePoint.RightMiddle;
+                lights.PivotOrigin = IsFacingRight ? RectanglePoint.Left : RectanglePoint.Right;
                 lights.Effects = IsFacingLeft ? SpriteEffects.FlipHorizontally : SpriteEffects.None;
             }
 
@@ -134,7 +134,7 @@ namespace NineWitches.Props {
 
         protected override void OnMove() {
             base.OnMove();
-            PlayAnimation(AnimationNames.Move, forceAtBeginning: true);
+            PlayAnimation(AnimationNames.Move);
             IsDoorOpen = false;
         }
 

@@ -55,7 +55,7 @@ internal sealed class ApproachCommand : AwaitableCommand
             // then the spot is recomputed.
             if (approachAt != ApproachPosition.Front && target.DistanceTo(position) < target.InteractionBox.Width / 2f && target is PlayerCharacter)
             {
-                approachAt = approachAt == ApproachPosition.FaceToFace ? ApproachPosition.FaceToBack : ApproachPosition.FaceToFace;
+                approachAt = approachAt == ApproachPosition.FaceToFace ? ApproachPosition.Back : ApproachPosition.FaceToFace;
                 offset *= -1;
                 target.FlipHorizontally();
                 position = source.GetCurrentApproachPosition(target, approachAt);
@@ -73,15 +73,15 @@ internal sealed class ApproachCommand : AwaitableCommand
         target.StopMoving();
         position += offset;
 
-        // Only the modern plane clamps the spot to the walk area and its colliders; other planes
+        // Only the earth plane clamps the spot to the walk area and its colliders; other planes
         // use it as it is.
-        if (source.WalkArea != null && source.Plane == Plane.Modern)
+        if (source.WalkArea != null && source.Plane == Plane.Earth)
         {
             position = source.WalkArea.Clamp(position, source.ColliderBlockingLevel);
         }
 
         // On the astral plane the move is limited to the target plane.
-        var limit = source.Plane == Plane.Astral ? MoveToLimit.TargetPlane : MoveToLimit.Default;
+        var limit = source.Plane == Plane.Astral ? MoveToLimit.AnyEnd : MoveToLimit.Default;
         source.MoveTo(position, limit, () =>
         {
             source?.FaceTo(target);

@@ -49,7 +49,7 @@ namespace NineWitches.Scripting
             destination = characterWithBalloon.Position;
             destination.X += characterWithBalloon.IsFacingRight ? flyingDistance.X : flyingDistance.X*-1;
             
-            if (NWGame.Session.Location.WalkArea != null) destination = NWGame.Session.Location.WalkArea.Clamp( destination );
+            if (NWGame.Session.Location.WalkArea != null) destination = NWGame.Session.Location.WalkArea.Clamp( destination, characterWithBalloon.ColliderBlockingLevel );
         }
 
         private void TweenLand()

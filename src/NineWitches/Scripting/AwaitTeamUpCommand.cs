@@ -22,7 +22,7 @@ namespace NineWitches.Scripting
 
             if (follower != null)
             {
-                NWGame.Session.GameplayOptions &= ~GameplayOptions.MoveParty;
+                NWGame.Session.GameplayOptions &= ~GameplayOptions.Group;
                 NWGame.Session.Avatar.FaceTo(follower);
             }
         }

@@ -16,7 +16,7 @@ namespace NineWitches.Scripting
 			var location = CheckEntity<Location>(Script.EntityName);
 			CheckName(0);
 			CheckKeyword(1, "polygon");
-			location.DeclareWalkArea(args.Clauses[0], HasFlag(AstralFlag) ? Plane.Astral : Plane.Real, Parser.ParseVector2Array(this, 2));
+			location.DeclareWalkArea(args.Clauses[0], HasFlag(AstralFlag) ? Plane.Astral : Plane.Earth, Parser.ParseVector2Array(this, 2));
 		}
 	}
 }

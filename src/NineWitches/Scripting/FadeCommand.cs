@@ -23,9 +23,8 @@ namespace NineWitches.Scripting
             var mode       = Parser.ParseEnum<FadeMode>(this, 0);
             // Duration defaults to 300 when the flag is absent.
             var duration   = Parser.ParseInt32Flag(this, DurationFlag, 300);
-            // The keep-sounds flag limits the transition to visuals; otherwise sounds are left as
-            // they are.
-            var exclusions = HasFlag(KeepSoundsFlag) ? TransitionAudioBehaviors.OnlyAddVisual : TransitionAudioBehaviors.LeaveSoundsAsIs;
+            // The keep-sounds flag limits the transition to visuals; otherwise sounds fade too.
+            var exclusions = HasFlag(KeepSoundsFlag) ? TransitionAudioBehaviors.None : TransitionAudioBehaviors.FadeSounds;
             
             if (HasFlag(MusicFlag))
                 exclusions |= TransitionAudioBehaviors.FadeMusic;

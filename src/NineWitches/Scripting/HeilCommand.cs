@@ -40,7 +40,7 @@ internal sealed class HeilCommand : AwaitableCommand
         if (AllowActing(character))
         {
             character.BeginActing();
-            character.PlayAnimation(AnimationNames.Heil, loop: false);
+            character.PlayAnimation(AnimationNames.Heil, isLooped: false);
         }
 
         NWGame.Session.HUD.ShowSpeechBubble(character, "German.HeilHitler", SpeechBubbleKind.Speech);

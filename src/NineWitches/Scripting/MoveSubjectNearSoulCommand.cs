@@ -18,7 +18,7 @@ namespace NineWitches.Scripting
         {
             // Does nothing with no suggested character or with no current plane. IsAwaiting is
             // then false at once.
-            if (NWGame.Session.SuggestedCharacter == null || NWGame.Session.CurrentPlane == ScriptableItemPlane.None)
+            if (NWGame.Session.SuggestedCharacter == null || NWGame.Session.CurrentPlane == Plane.Earth)
                 return;
 
             var soul = NWGame.Session.Soul;
@@ -31,10 +31,10 @@ namespace NineWitches.Scripting
 
             // Targets 10 pixels outside the soul's box edge on the character's side, so the two
             // never overlap.
-            Vector2 destination = soul.BoundingBox.GetPoint( idealX ? RectanglePoint.Right : RectanglePoint.Left, idealX ? 10 : -10 );
+            Vector2 destination = soul.BoundingBox.GetPoint( idealX ? RectanglePoint.Right : RectanglePoint.Left, idealX ? 10 : -10, 0 );
 
             var walkArea = NWGame.Session.Location.WalkArea;
-            if (walkArea != null) destination = walkArea.Clamp( destination );
+            if (walkArea != null) destination = walkArea.Clamp( destination, character.ColliderBlockingLevel );
 
             character.MoveTo( destination );
         }

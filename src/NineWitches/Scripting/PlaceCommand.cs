@@ -23,7 +23,7 @@ namespace NineWitches.Scripting
             CheckKeyword( 1,"into" );
             CheckEntity<Room>( 2 );
             CheckKeyword( 3,"at" );
-            Parser.ParsePosition( this,4 );
+            Parser.ParsePosition( this,4,Vector2.Zero );
             Parser.ParseEnumFlag<CreatureAgility>( this,AgilityFlag );
             Parser.ParseEntityFlag<DamageableThing>( this,EnemyFlag );
         }

@@ -44,7 +44,7 @@ namespace NineWitches.Scripting
 			var text = GetDisplayText();
 			text = Parser.ParsePropertyValues(text);
 
-			var kind = HasFlag(ThoughtFlag) ? SpeechBubbleKind.Thought : SpeechBubbleKind.Regular;
+			var kind = HasFlag(ThoughtFlag) ? SpeechBubbleKind.Thought : SpeechBubbleKind.Speech;
 			var animation = Args.Flags.GetFlag(AnimationFlag)?.Value;
 			// Flipping and stopping happen before the bubble is shown, so the speaker faces the
 			// chosen way while talking.

@@ -13,7 +13,7 @@ namespace NineWitches.Scripting
         /// <summary>
         /// Leaves the astral plane outside combat; it is allowed in any coding context.
         /// </summary>
-        protected override void OnExecute() => NWGame.Session.AstralPlane.Exit(isCombat: false);
+        protected override void OnExecute() => NWGame.Session.AstralPlane.Exit(immediate: false);
     }
 
     [TinyStatement("show-astral-plane", CodingContext.Any)]
@@ -26,6 +26,6 @@ namespace NineWitches.Scripting
         /// <summary>
         /// Enters the astral plane outside combat; combat entry passes true instead.
         /// </summary>
-        protected override void OnExecute() => NWGame.Session.AstralPlane.Enter(isCombat: false);
+        protected override void OnExecute() => NWGame.Session.AstralPlane.Enter(immediate: false);
     }
 }

@@ -75,6 +75,6 @@ namespace NineWitches.Scripting
 
 		protected override int TextClauseIndex => 4;
 
-		public override bool IsAwaiting => waitText != null && waitText.TypingState != TypingState.Stopped;
+		public override bool IsAwaiting => waitText != null && waitText.TypingState != RunningState.Stopped;
 	}
 }

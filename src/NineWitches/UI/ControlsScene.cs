@@ -3,12 +3,14 @@ using Microsoft.Xna.Framework.Graphics;
 using System;
 using System.Collections.Generic;
 using SylaTo;
-using static SylaTo.PlatformBridge;
 using TinyEngine;
 using static NineWitches.MenuScreenScene;
 
 namespace NineWitches.UI
 {
+    // Inside the namespace, so these bridge properties win over the bridge types of the same name from SylaTo.
+    using static SylaTo.PlatformBridge;
+
     /// <summary>
     /// Screen showing the controls for the keyboard or the current gamepad style, with translated
     /// labels placed over the device image.
@@ -240,7 +242,7 @@ namespace NineWitches.UI
                 // A style with no case here leaves label positions from the previous layout.
                 switch (this.style)
                 {
-                    case GamePadStyle.Xbox:
+                    case GamePadStyle.XboxOne:
                         this.deviceButtonLabels.Image = NWGame.UIAtlas.GetImage(this.style.ToString() + "ButtonLabels");
                         this.deviceButtonLabels.Position = new Vector2(170.5f, 92.5f);
                         // The Xbox button label image is drawn at one third size.

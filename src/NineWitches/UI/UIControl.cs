@@ -1,11 +1,13 @@
 using Microsoft.Xna.Framework;
 using System;
 using SylaTo;
-using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 
 namespace NineWitches.UI {
+	// Inside the namespace, so these bridge properties win over the bridge types of the same name from SylaTo.
+	using static SylaTo.PlatformBridge;
+
 	/// <summary>
 	/// Icon for one input binding that reloads its image whenever the active device or gamepad
 	/// style changes.

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using SylaTo;
-using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches.UI
 {
+    // Inside the namespace, so these bridge properties win over the bridge types of the same name from SylaTo.
+    using static SylaTo.PlatformBridge;
+
     /// <summary>
     /// Cycles through the gamepad styles the platform offers, wrapping at both ends.
     /// </summary>

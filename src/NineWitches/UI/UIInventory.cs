@@ -208,7 +208,7 @@ namespace NineWitches.UI
         /// </summary>
         private void PerformCustomVerbInteraction(InventoryObject obj)
         {
-            if (obj == null || obj.Verb == Verb.Nothing) return;
+            if (obj == null || obj.Verb == Verb.None) return;
 
             Script script = NWGame.Session.ScriptLibrary.GetOutcome(SelectedObject.Name);
 
@@ -512,7 +512,7 @@ namespace NineWitches.UI
                         SoundHelper.Play(SoundCueName.InputError);
                     }
                 }
-                else if (SelectedObject.Verb != Verb.Nothing)
+                else if (SelectedObject.Verb != Verb.None)
                 {
                     PerformCustomVerbInteraction(SelectedObject);
                 }
@@ -567,7 +567,7 @@ namespace NineWitches.UI
                     secondaryButton.Text = $"{secondaryButton.Text} {TextRepository.GetValue(interactiveTarget.GetCurrentDisplayName())}";
                 }
             }
-            else if (obj.Verb != Verb.Nothing)
+            else if (obj.Verb != Verb.None)
             {
                 secondaryButton.ImageColor = Color.White;
                 secondaryButton.TextColor = ColorPalette.Text;

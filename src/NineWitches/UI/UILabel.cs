@@ -272,7 +272,7 @@ namespace NineWitches.UI
 			}
 
 			// The regular font set is raised one pixel to line up with the image.
-			if (SpriteFonts.CurrentSet == FontSet.Regular)
+			if (SpriteFonts.CurrentSet == FontSet.Default)
 				textSprite.PositionY -= 1.0f;
 		}
 

@@ -3,11 +3,13 @@ using Microsoft.Xna.Framework.Graphics;
 using NineWitches.UI.Menu;
 using System;
 using SylaTo;
-using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches.UI
 {
+    // Inside the namespace, so these bridge properties win over the bridge types of the same name from SylaTo.
+    using static SylaTo.PlatformBridge;
+
     /// <summary>
     /// Represents the main game menu.
     /// </summary>
@@ -50,7 +52,7 @@ namespace NineWitches.UI
 
             #region Main menu
 
-            root = new UIMenuGroup();
+            root = new UIMenuGroup(null);
             root.AddButton(MenuButtonKind.LoadGame, LoadGame);
             root.AddButton(MenuButtonKind.NewGame, NewGame);
             // The lambda reads settingsMenu at press time, after the constructor has assigned it,
@@ -81,7 +83,7 @@ namespace NineWitches.UI
 
             // The language choice is offered only from the main menu, never while a session is
             // running.
-            if (style == MenuStyle.MainMenu)
+            if (style == MenuStyle.Main)
                 settingsMenu.AddLanguageButton();
 
             settingsMenu.AddButton(MenuButtonKind.Game, () => SelectMenu(gameMenu));
@@ -115,7 +117,7 @@ namespace NineWitches.UI
 
             // Credits appear only on the main menu, while combat difficulty can be changed only
             // during a session.
-            if (style == MenuStyle.MainMenu)
+            if (style == MenuStyle.Main)
                 gameMenu.AddButton(MenuButtonKind.Credits, ShowCredits);
             else
                 gameMenu.AddCombatDifficultyButton();
@@ -164,7 +166,7 @@ namespace NineWitches.UI
 
         private void ExitGame()
         {
-            var scene = new MessageBoxScene("MessageBox.ExitGame", TinyGame.Instance.Exit);
+            var scene = new MessageBoxScene("MessageBox.ExitGame", TinyGame.Instance.Exit, null);
             scene.PushScene();
         }
 
@@ -177,7 +179,7 @@ namespace NineWitches.UI
                 GameSession.Current.Exit(0);
             }
 
-            var scene = new MessageBoxScene("MessageBox.ExitToMainMenu", GoToMainMenu);
+            var scene = new MessageBoxScene("MessageBox.ExitToMainMenu", GoToMainMenu, null);
             scene.PushScene();
         }
 
@@ -192,13 +194,13 @@ namespace NineWitches.UI
             if (previousButton.IsPressed(NWGame.PlayerIndex) || stickButton.IsUp(NWGame.PlayerIndex))
             {
                 CurrentMenuGroup.SelectPreviousButton();
-                NWGame.PlayMenuSound(MenuSoundName.MenuNavigation, tryForMultiple: true);
+                NWGame.PlayMenuSound(MenuSoundName.MenuNavigation, allowFart: true);
                 return true;
             }
             if (nextButton.IsPressed(NWGame.PlayerIndex) || stickButton.IsDown(NWGame.PlayerIndex))
             {
                 CurrentMenuGroup.SelectNextButton();
-                NWGame.PlayMenuSound(MenuSoundName.MenuNavigation, tryForMultiple: true);
+                NWGame.PlayMenuSound(MenuSoundName.MenuNavigation, allowFart: true);
                 return true;
             }
 
@@ -425,7 +427,7 @@ namespace NineWitches.UI
             // scaled bounding box.
             logo.Scale = new Vector2(0.06f);
 
-            if (Style == MenuStyle.MainMenu)
+            if (Style == MenuStyle.Main)
             {
                 logo.PivotOrigin = RectanglePoint.Middle;
                 logo.Position = new Vector2(80f, 30f);

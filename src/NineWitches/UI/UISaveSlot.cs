@@ -4,11 +4,13 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using SylaTo;
-using static SylaTo.PlatformBridge;
 using TinyEngine;
 
 namespace NineWitches.UI
 {
+    // Inside the namespace, so these bridge properties win over the bridge types of the same name from SylaTo.
+    using static SylaTo.PlatformBridge;
+
     /// <summary>
     /// One save-slot tile (80×45) showing a screenshot, chapter, play time and save date, or an
     /// empty or obsolete marker.

@@ -19,9 +19,9 @@ namespace NineWitches.UI
                 vertices = NWGame.Session.Avatar.DrawToken(gameTime, vertices, false);
             }
 
-            // Companion tokens appear only on plane P with character switching enabled. The
+            // Companion tokens appear only on the earth plane with character switching enabled. The
             // current avatar and avatars on another plane are skipped.
-            if (NWGame.Session.CurrentPlane == Plane.P && NWGame.Session.GameplayOptions.HasFlag(GameplayOptions.SwitchCharacter) && NWGame.Session.Avatars.Count > 0)
+            if (NWGame.Session.CurrentPlane == NineWitches.Plane.Earth && NWGame.Session.GameplayOptions.HasFlag(GameplayOptions.SwitchCharacter) && NWGame.Session.Avatars.Count > 0)
             {
                 for (var index = 0; index < NWGame.Session.Avatars.Count; index++)
                 {

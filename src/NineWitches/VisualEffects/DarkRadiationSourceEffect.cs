@@ -114,7 +114,7 @@ namespace NineWitches.VisualEffects
 
                 // At most one skull per cooldown of 50 to 200 ms; absorbing mode never spawns
                 // skulls.
-                if (skullSpawnCooldown <= 0 && owner.Mode == DarkRadiationEmitterMode.Expelling)
+                if (skullSpawnCooldown <= 0 && owner.Mode == DarkRadiationEmitterMode.Expel)
                 {
                     SetupSkullParticle(particle, bbox);
                     skullSpawnCooldown = GameHelper.RandomNext(50, 200);
@@ -123,7 +123,7 @@ namespace NineWitches.VisualEffects
                 {
                     particle.Image = GameHelper.GetRandomElement(NWGame.EnvironmentAtlas.HoleParticles);
 
-                    if (owner.Mode == DarkRadiationEmitterMode.Expelling)
+                    if (owner.Mode == DarkRadiationEmitterMode.Expel)
                     {
                         SetupExpelledParticle(particle, bbox);
                     }

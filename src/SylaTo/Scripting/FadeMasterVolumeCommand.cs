@@ -44,8 +44,8 @@ namespace SylaTo.Scripting
             {
                 // Waits only while the matching fade is active. Volume kinds other than Music and
                 // Sound never wait.
-                return (this.masterVolume == MasterVolume.Music && SoundEngine.MusicFadeState != MusicFadeState.None) ||
-                (this.masterVolume == MasterVolume.Sound && SoundEngine.SoundFadeState != SoundFadeState.None);
+                return (this.masterVolume == MasterVolume.Music && SoundEngine.MusicFadeState != FadeState.None) ||
+                (this.masterVolume == MasterVolume.Sound && SoundEngine.SoundFadeState != FadeState.None);
             }
         }
     }

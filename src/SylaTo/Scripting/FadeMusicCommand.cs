@@ -37,7 +37,7 @@ namespace SylaTo.Scripting
             get
             {
                 // Any music fade counts, including one started by another command.
-                return SoundEngine.MusicFadeState != MusicFadeState.None;
+                return SoundEngine.MusicFadeState != FadeState.None;
             }
         }
     }

@@ -7,7 +7,7 @@ namespace SylaTo.Scripting
     /// </summary>
     public abstract class NonAwaitableCommand : Command
     {
-        protected NonAwaitableCommand(Script script, string source, StatementArgs args, int clauseCount, params string[] supportedFlags)
+        protected NonAwaitableCommand(Script script, string source, StatementArgs args, int clauseCount = 0, params string[] supportedFlags)
             : base(script, StatementType.NonAwaitableCommmand, source, args, clauseCount, supportedFlags)
         {
             // Any awaited use of a non-awaitable command is rejected as a parse error while the

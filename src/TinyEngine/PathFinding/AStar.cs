@@ -94,8 +94,9 @@ namespace TinyEngine.PathFinding
 							{
 								// Adds to openList
 								openList.Add(node);
-								openList.UpdateItem(node);
 							}
+							else
+								openList.UpdateItem(node);
 						}
 					}
 				}

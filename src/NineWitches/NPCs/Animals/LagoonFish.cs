@@ -69,7 +69,7 @@ namespace NineWitches.NPCs.Animals {
             }
 
             RectangleF boundingBox = BoundingBox;
-            Vector2 center = boundingBox.GetPoint(IsFacingLeft ? RectanglePoint.LeftMiddle : RectanglePoint.RightMiddle);
+            Vector2 center = boundingBox.GetPoint(IsFacingLeft ? RectanglePoint.Left : RectanglePoint.Right);
             laughText.Position = center - new Vector2(0, 8);
 
             colorTween.Start(TweenStyle.Linear, Color.Transparent, ColorPalette.FishLaugh, 200);
