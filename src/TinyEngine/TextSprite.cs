@@ -152,7 +152,7 @@ namespace TinyEngine
             set => typingSpeed = value;
         }
 
-        /// <summary>Gets the typing state: Stopped before any typing, Running, Paused after punctuation, then Finished.</summary>
+        /// <summary>Gets the typing state: Running while characters appear, Paused after punctuation, Stopped when no typing runs (before or after).</summary>
         public RunningState TypingState { get; private set; }
 
         public override int Width

@@ -58,7 +58,7 @@ namespace SylaTo.Scripting
 		/// session's content library; enums by member name. In a Vector2, "x" or "y" keeps that
 		/// component of the current value.
 		/// </summary>
-		private object ParseValue(Statement caller, object entity, string value)
+		internal object ParseValue(Statement caller, object entity, string value)
 		{
 			var type = PropertyType;
 			if (type == typeof(string))
