@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using NineWitches;
+using SylaTo;
+using TinyEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// One real game for the whole test run, created as PlatformNWGame.Main creates it. MonoGame binds the window
+	/// and the GL context to the thread that first touches them, so everything that uses the game runs on one thread
+	/// of its own through <see cref="Invoke"/>. User data goes to a fresh folder (NINEWITCHES_DATA_DIR).
+	/// </summary>
+	public sealed class GameFixture : IDisposable
+	{
+		private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+		private readonly Thread thread;
+
+		public GameFixture()
+		{
+			DataDirectory = Path.Combine(Path.GetTempPath(), "nw-tests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable(PlatformIOBridge.DataFolderVariable, DataDirectory);
+			thread = new Thread(() => { foreach (var action in work.GetConsumingEnumerable()) action(); }) { IsBackground = true };
+			thread.Start();
+			Invoke(() =>
+			{
+				PlatformBridge.GameBridge = new PlatformGameBridge();
+				PlatformBridge.IOBridge = new PlatformIOBridge();
+				PlatformBridge.AchievementsBridge = new PlatformAchievementsBridge();
+				Game = new PlatformNWGame();
+				Game.RunOneFrame();
+			});
+		}
+
+		public PlatformNWGame Game { get; private set; }
+
+		public string DataDirectory { get; }
+
+		public void Invoke(Action action) => Invoke<object>(() => { action(); return null; });
+
+		public T Invoke<T>(Func<T> function)
+		{
+			T result = default;
+			ExceptionDispatchInfo error = null;
+			using (var done = new ManualResetEventSlim())
+			{
+				work.Add(() =>
+				{
+					try { result = function(); }
+					catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+					finally { done.Set(); }
+				});
+				done.Wait();
+			}
+			error?.Throw();
+			return result;
+		}
+
+		/// <summary>Runs frames until the condition holds (checked on the game thread); false if it never did.</summary>
+		public bool StepUntil(Func<bool> condition, int maxFrames = 3000)
+		{
+			return Invoke(() =>
+			{
+				for (int i = 0; i < maxFrames; i++)
+				{
+					if (condition()) return true;
+					Game.RunOneFrame();
+				}
+				return condition();
+			});
+		}
+
+		public void Step(int frames = 1) => StepUntil(() => false, frames);
+
+		public void Dispose()
+		{
+			work.CompleteAdding();
+			try { Directory.Delete(DataDirectory, true); } catch (IOException) { }
+		}
+	}
+
+	[CollectionDefinition("Game")]
+	public sealed class GameCollection : ICollectionFixture<GameFixture>
+	{
+	}
+}
