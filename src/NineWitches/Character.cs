@@ -14,6 +14,7 @@ namespace NineWitches
     /// dodging, using the item in its hands, acting out or lying dead. It draws its arms and the
     /// held item over its body.
     /// </summary>
+    [TinyEntity]
     public abstract class Character : DamageableThing
     {
         private readonly CharacterActingState actingState;

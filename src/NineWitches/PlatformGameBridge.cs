@@ -19,8 +19,9 @@ namespace NineWitches
 
 		public override string GetSystemLanguageTag()
 		{
-			// Returns the current culture's name, such as "en-US".
-			return CultureInfo.CurrentCulture.Name;
+			// Returns the current culture's name, such as "en-US"; the invariant culture (a C or POSIX
+			// locale) has no name and stands for English.
+			return CultureInfo.CurrentCulture.Name is { Length: > 0 } name ? name : LocalizationHelper.English;
 		}
 
 		public override bool IsGamePadStyleAvailable(GamePadStyle style)

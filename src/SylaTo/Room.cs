@@ -36,6 +36,8 @@ namespace SylaTo
         protected Room(string name)
             : base(name)
         {
+            // The background is named from the root of the room atlas, not from a folder.
+            AtlasFolder = null;
         }
 
         /// <summary>

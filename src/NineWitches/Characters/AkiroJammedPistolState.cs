@@ -12,7 +12,7 @@ namespace NineWitches.Characters
         /// </summary>
         internal const int ClearingDuration = 1000;
 
-        internal AkiroJammedPistolState(Akiro akiro) : base(akiro, CharacterStateCapabilities.CanTakeDamage | CharacterStateCapabilities.CanRenderArms)
+        internal AkiroJammedPistolState(Akiro akiro) : base(akiro, CharacterStateCapabilities.CanTakeDamage | CharacterStateCapabilities.CanRenderArms | CharacterStateCapabilities.WaitForCompletion)
         {
         }
 

@@ -39,8 +39,7 @@ namespace NineWitches.Environment
 
         public LocationWater()
         {
-            // Unlike the other tweens, no duration argument is given before the -1 repeat count.
-            Foam.Tweens.ColorTween = ColorTween.StartNew(TweenStyle.Linear, Color.White * 0.6F, Color.White * 0.2F, -1);
+            Foam.Tweens.ColorTween = ColorTween.StartNew(TweenStyle.Linear, Color.White * 0.6F, Color.White * 0.2F, 2000, -1);
         }
 
         #endregion

@@ -130,8 +130,15 @@ namespace SylaTo.Scripting
 				}
 				catch (TargetInvocationException e) when (e.InnerException != null)
 				{
-					// The statement constructor failed; its own message already names the line.
-					ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					// The statement constructor failed. ScriptExceptionBuilder messages name the line
+					// already; others (a property out of its coding context) get it here.
+					var inner = e.InnerException;
+					if ((inner is ArgumentException || inner is InvalidOperationException) && !inner.Message.StartsWith("Source File: ", StringComparison.Ordinal))
+					{
+						ScriptExceptionBuilder.ThrowParseError(this, source, inner.Message);
+					}
+
+					ExceptionDispatchInfo.Capture(inner).Throw();
 				}
 				catch (Exception e) when (e is ArgumentException || e is InvalidOperationException)
 				{
