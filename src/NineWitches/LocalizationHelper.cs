@@ -157,11 +157,11 @@ namespace NineWitches
             {
                 if (TextRepository.LanguagePackage.LanguageTag == ChineseSimplified)
                 {
-                    return NWGame.MenuAtlas.PrologueChineseTraditional;
+                    return NWGame.MenuAtlas.PrologueChineseSimplified;
                 }
                 else if (TextRepository.LanguagePackage.LanguageTag == ChineseTraditional)
                 {
-                    return NWGame.MenuAtlas.PrologueChineseSimplified;
+                    return NWGame.MenuAtlas.PrologueChineseTraditional;
                 }
             }
             return NWGame.MenuAtlas.Prologue;

@@ -19,13 +19,15 @@ namespace TinyEngine
     /// Region names may carry the folder the image was packed from ("Akiro/Stand01"). With
     /// useFolderNames the images keep that folder, so sprites sharing the atlas look their frames up
     /// through ImagePath (folder + <see cref="AssetsSuffix"/>); without it only the part after the
-    /// last '/' names the image.
+    /// last '/' names the image, both in the file and in a lookup, so a thing drawing from a room
+    /// atlas finds "Stand01" when it asks for "Akiro/Stand01".
     /// </remarks>
     public class Atlas : IDisposable
     {
         #region Fields
 
         private readonly Dictionary<string, AtlasImage> images = new Dictionary<string, AtlasImage>();
+        private readonly bool useFolderNames;
 
         #endregion Fields
 
@@ -42,6 +44,7 @@ namespace TinyEngine
             if (string.IsNullOrWhiteSpace(path))
                 throw new ArgumentNullException(nameof(path));
 
+            this.useFolderNames = useFolderNames;
             Texture = content.Load<Texture2D>(path);
 
             string[] lines;
@@ -124,6 +127,8 @@ namespace TinyEngine
         {
             if (name == null)
                 return null;
+            if (!useFolderNames)
+                name = name.Substring(name.LastIndexOf('/') + 1);
             images.TryGetValue(name, out var image);
             return image;
         }

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.Xna.Framework.Input;
+using NineWitches;
+using TinyEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("Game")]
+	public class SessionTests
+	{
+		private readonly GameFixture fixture;
+
+		public SessionTests(GameFixture fixture) => this.fixture = fixture;
+
+		// The keyboard state MonoGame's SDL platform fills from key events.
+		private static readonly List<Keys> keyboard = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+		private void Press(Keys key)
+		{
+			fixture.Invoke(() => keyboard.Add(key));
+			fixture.Step(3);
+			fixture.Invoke(() => keyboard.Remove(key));
+			fixture.Step(30);
+		}
+
+		// Job 5 + 21: New Game boots a session from the shipped Scripts.tsl and AnimationData.xml; its EntryPoint
+		// enters the first room with Akiro and the Professor, who talk (Enter closes each bubble), then the A key
+		// walks the avatar inside the walk area.
+		[Fact]
+		public void NewGameEntersTheFirstRoomAndTheAvatarWalks()
+		{
+			fixture.Invoke(() => TinyGame.Instance.PushScene(new NewGameScene()));
+			Assert.True(fixture.StepUntil(() => NWGame.Session is { IsRunning: true, Room: not null }, 1500));
+			for (int i = 0; i < 4 && fixture.Invoke(() => NWGame.Session.IsAwaiting); i++)
+			{
+				Press(Keys.Enter);
+				Press(Keys.Enter);
+			}
+			Assert.False(fixture.Invoke(() => NWGame.Session.IsAwaiting));
+
+			var (room, start) = fixture.Invoke(() =>
+			{
+				var session = NWGame.Session;
+				Assert.Same(session.Akiro, session.Avatar);
+				Assert.True(session.Akiro.IsInRoom);
+				Assert.True(session.Professor.IsInRoom);
+				return (session.Location, session.Akiro.Position);
+			});
+			Assert.True(room.WalkArea.IsWalkable(start));
+
+			fixture.Invoke(() => keyboard.Add(Keys.A));
+			try
+			{
+				Assert.True(fixture.StepUntil(() => NWGame.Session.Akiro.PositionX < start.X - 10, 120));
+			}
+			finally
+			{
+				fixture.Invoke(() => keyboard.Remove(Keys.A));
+			}
+
+			var end = fixture.Invoke(() => NWGame.Session.Akiro.Position);
+			Assert.Equal(start.Y, end.Y);
+			Assert.True(room.WalkArea.IsWalkable(end));
+		}
+	}
+}
