@@ -37,10 +37,10 @@ namespace SylaTo
 		/// <summary>
 		/// Reads the header of a save file (the attributes of its root element).
 		/// </summary>
-		/// <returns>The header, or null when the file is missing or has no readable version.</returns>
+		/// <returns>The header, or null when the file is missing or unnamed (a restart with no save) or has no readable version.</returns>
 		public SaveFileInfo GetSaveFileInfo(string fileName)
 		{
-			var input = ReadFile(fileName);
+			var input = fileName is null ? null : ReadFile(fileName);
 			if (input == null)
 			{
 				return null;

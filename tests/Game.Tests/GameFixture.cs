@@ -17,6 +17,11 @@ namespace Game.Tests
 	/// </summary>
 	public sealed class GameFixture : IDisposable
 	{
+		// MonoGame's own run loop serves graphics work queued by other threads (a save's screenshot) after each
+		// frame; RunOneFrame does not, so the fixture does it.
+		private static readonly Action runQueuedGraphicsWork = (Action)typeof(Microsoft.Xna.Framework.Game).Assembly
+			.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+			.CreateDelegate(typeof(Action));
 		private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
 		private readonly Thread thread;
 
@@ -44,6 +49,8 @@ namespace Game.Tests
 
 		public T Invoke<T>(Func<T> function)
 		{
+			if (Thread.CurrentThread == thread)
+				return function();
 			T result = default;
 			ExceptionDispatchInfo error = null;
 			using (var done = new ManualResetEventSlim())
@@ -69,6 +76,7 @@ namespace Game.Tests
 				{
 					if (condition()) return true;
 					Game.RunOneFrame();
+					runQueuedGraphicsWork();
 				}
 				return condition();
 			});

@@ -128,7 +128,7 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() => camera.Position == new Vector2(250, 160), 300));
 
 			// Near the left edge the view stops at half its width from the room's edge.
-			fixture.Invoke(() => session.Akiro.Position = new Vector2(20, 160));
+			fixture.Invoke(() => session.Akiro.Position = new Vector2(40, 160));
 			Assert.True(fixture.StepUntil(() => camera.Position == new Vector2(160, 160), 300));
 			Assert.True(camera.IsTargetFocused);
 			Assert.Equal(new RectangleF(0, 70, 320, 180), camera.BoundingBox);

@@ -71,6 +71,18 @@ namespace NineWitches.Items
 		{
 		}
 
+		/// <summary>
+		/// A held item is never loaded with the room, so it draws from its holder's atlas, as the holder's arms do.
+		/// </summary>
+		protected override void OnParentChanged()
+		{
+			base.OnParentChanged();
+			if (Parent is Character holder)
+			{
+				Atlas = holder.Atlas;
+			}
+		}
+
 		protected override void OnUpdate(GameTime gameTime)
 		{
 			base.OnUpdate(gameTime);
