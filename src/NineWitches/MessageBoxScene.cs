@@ -72,7 +72,7 @@ namespace NineWitches
             if (!message.IsEmpty)
             {
                 // Split the message text in two lines if required.
-                var sr = new StringReader(message.Text);
+                var sr = new StringReader(TextRepository.GetValue(message.Text) ?? message.Text);
                 // ReadLine returns null past the end, so parts[1] is null for a single-line
                 // message.
                 string[] parts = { sr.ReadLine(), sr.ReadLine() };
@@ -97,7 +97,7 @@ namespace NineWitches
         /// <summary>
         /// Gets the localized message.
         /// </summary>
-        public string Message => message.Text;
+        public string Message => TextRepository.GetValue(message.Text) ?? message.Text;
 
         /// <summary>
         /// Ornaments are drawn with point sampling for crisp pixel art; text uses linear sampling,

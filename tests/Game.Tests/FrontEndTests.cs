@@ -286,7 +286,7 @@ namespace Game.Tests
 				Choose(menu, MenuButtonKind.Exit);
 				var box = Assert.IsType<MessageBoxScene>(fixture.Invoke(() => TinyGame.Instance.CurrentScene));
 				// The box shows the texts of "MessageBox.ExitGame.Message/Accept/Cancel".
-				Assert.Equal("MessageBox.ExitGame.Message", fixture.Invoke(() => box.Message));
+				Assert.Equal(TextRepository.GetValue("MessageBox.ExitGame.Message"), fixture.Invoke(() => box.Message));
 				Assert.All(new[] { "Message", "Accept", "Cancel" }, part => Assert.True(fixture.Invoke(() => TextRepository.ContainsKey("MessageBox.ExitGame." + part)), part));
 
 				Press(Keys.Escape);
