@@ -25,32 +25,18 @@ namespace Game.Tests
 
 		public AstralAndCombatTests(GameFixture fixture) => this.fixture = fixture;
 
-		// The keyboard state MonoGame's SDL platform fills from key events.
-		private static readonly List<Keys> keyboard = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-
 		private void Press(Keys key)
 		{
 			// Input is suspended for 100 ms after each avatar selection; a player's key comes later.
 			Assert.True(fixture.StepUntil(() => !InputEngine.IsSuspended, 60));
-			fixture.Invoke(() => keyboard.Add(key));
-			fixture.Step(3);
-			fixture.Invoke(() => keyboard.Remove(key));
-			fixture.Step(2);
+			fixture.Press(key, 3, 2);
 		}
 
 		/// <summary>Holds a key until the condition holds; false if it never did.</summary>
 		private bool Hold(Keys key, Func<bool> condition, int maxFrames)
 		{
 			Assert.True(fixture.StepUntil(() => !InputEngine.IsSuspended, 60));
-			fixture.Invoke(() => keyboard.Add(key));
-			try
-			{
-				return fixture.StepUntil(condition, maxFrames);
-			}
-			finally
-			{
-				fixture.Invoke(() => keyboard.Remove(key));
-			}
+			return fixture.Hold(key, condition, maxFrames);
 		}
 
 		// Job 31: as the Professor, Right sends the soul out (the soul becomes the avatar on the astral plane);

@@ -18,7 +18,6 @@ namespace Game.Tests
 	[Collection("Game")]
 	public class FrontEndTests
 	{
-		private static readonly List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		private readonly GameFixture fixture;
 		private MainTitleScene title;
 
@@ -44,10 +43,7 @@ namespace Game.Tests
 		private void Press(Keys key)
 		{
 			Assert.True(fixture.StepUntil(() => !TinyGame.Instance.CurrentScene.IsScreenTransitionRunning && !InputEngine.IsSuspended, 300));
-			fixture.Invoke(() => keys.Add(key));
-			fixture.Step();
-			fixture.Invoke(() => keys.Remove(key));
-			fixture.Step();
+			fixture.Press(key, 1, 1);
 		}
 
 		private MenuButtonKind Selected(UIMenu menu) => fixture.Invoke(() => menu.CurrentMenuGroup.SelectedButton.ButtonKind);

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using Microsoft.Xna.Framework.Input;
 using NineWitches;
 using SylaTo;
 using TinyEngine;
@@ -22,6 +24,8 @@ namespace Game.Tests
 		private static readonly Action runQueuedGraphicsWork = (Action)typeof(Microsoft.Xna.Framework.Game).Assembly
 			.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
 			.CreateDelegate(typeof(Action));
+		// MonoGame's SDL platform keeps the keys that are down in this list, which Keyboard.GetState reads.
+		private static readonly List<Keys> keysDown = (List<Keys>)typeof(Keyboard).GetField("_keys", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 		private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
 		private readonly Thread thread;
 
@@ -83,6 +87,29 @@ namespace Game.Tests
 		}
 
 		public void Step(int frames = 1) => StepUntil(() => false, frames);
+
+		/// <summary>Holds a key down for some frames, releases it and runs some more frames.</summary>
+		public void Press(Keys key, int downFrames, int afterFrames)
+		{
+			Invoke(() => keysDown.Add(key));
+			Step(downFrames);
+			Invoke(() => keysDown.Remove(key));
+			Step(afterFrames);
+		}
+
+		/// <summary>Holds a key down until the condition holds; false if it never did.</summary>
+		public bool Hold(Keys key, Func<bool> condition, int maxFrames)
+		{
+			Invoke(() => keysDown.Add(key));
+			try
+			{
+				return StepUntil(condition, maxFrames);
+			}
+			finally
+			{
+				Invoke(() => keysDown.Remove(key));
+			}
+		}
 
 		public void Dispose()
 		{

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using NineWitches;
@@ -21,29 +19,10 @@ namespace Game.Tests
 
 		public InGameTests(GameFixture fixture) => this.fixture = fixture;
 
-		private static readonly List<Keys> keyboard = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-
-		private void Press(Keys key)
-		{
-			fixture.Invoke(() => keyboard.Add(key));
-			fixture.Step(3);
-			fixture.Invoke(() => keyboard.Remove(key));
-			fixture.Step(3);
-		}
+		private void Press(Keys key) => fixture.Press(key, 3, 3);
 
 		/// <summary>Holds a key down until the condition holds (or the steps run out).</summary>
-		private bool Hold(Keys key, Func<bool> until, int steps = 300)
-		{
-			fixture.Invoke(() => keyboard.Add(key));
-			try
-			{
-				return fixture.StepUntil(until, steps);
-			}
-			finally
-			{
-				fixture.Invoke(() => keyboard.Remove(key));
-			}
-		}
+		private bool Hold(Keys key, Func<bool> until, int steps = 300) => fixture.Hold(key, until, steps);
 
 		/// <summary>Waits for the speech bubble an outcome opens and returns its text, closing it.</summary>
 		private string NextBubble()

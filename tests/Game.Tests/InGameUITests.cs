@@ -21,16 +21,7 @@ namespace Game.Tests
 
 		public InGameUITests(GameFixture fixture) => this.fixture = fixture;
 
-		// The keyboard state MonoGame's SDL platform fills from key events.
-		private static readonly List<Keys> keyboard = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-
-		private void Press(Keys key, int after = 20)
-		{
-			fixture.Invoke(() => keyboard.Add(key));
-			fixture.Step(3);
-			fixture.Invoke(() => keyboard.Remove(key));
-			fixture.Step(after);
-		}
+		private void Press(Keys key, int after = 20) => fixture.Press(key, 3, after);
 
 		private Scene Current => fixture.Invoke(() => TinyGame.Instance.CurrentScene);
 
@@ -198,9 +189,7 @@ namespace Game.Tests
 		{
 			var session = NewGame.Start(fixture);
 			fixture.Step(60);
-			fixture.Invoke(() => keyboard.Add(Keys.D));
-			try { Assert.True(fixture.StepUntil(() => session.Location.Name == "Yard", 600)); }
-			finally { fixture.Invoke(() => keyboard.Remove(Keys.D)); }
+			Assert.True(fixture.Hold(Keys.D, () => session.Location.Name == "Yard", 600));
 			Assert.True(fixture.StepUntil(() => !session.IsAwaiting, 300));
 			fixture.Invoke(() => { session.Akiro.Inventory.Add(session.Coin); session.Avatar.Position = new Vector2(86, 140); });
 			Assert.True(fixture.StepUntil(() => session.Akiro.InteractiveTarget?.Name == "Telephone", 60));

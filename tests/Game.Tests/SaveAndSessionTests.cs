@@ -16,7 +16,6 @@ namespace Game.Tests
 	[Collection("Game")]
 	public class SaveAndSessionTests
 	{
-		private static readonly List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		private readonly GameFixture fixture;
 
 		public SaveAndSessionTests(GameFixture fixture) => this.fixture = fixture;
@@ -27,10 +26,7 @@ namespace Game.Tests
 		private void Press(Keys key)
 		{
 			Assert.True(fixture.StepUntil(() => !TinyGame.Instance.CurrentScene.IsScreenTransitionRunning && !InputEngine.IsSuspended, 300));
-			fixture.Invoke(() => keys.Add(key));
-			fixture.Step();
-			fixture.Invoke(() => keys.Remove(key));
-			fixture.Step();
+			fixture.Press(key, 1, 1);
 		}
 
 		private void DeleteSaves()

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using NineWitches;
 using TinyEngine;
@@ -14,16 +12,7 @@ namespace Game.Tests
 
 		public SessionTests(GameFixture fixture) => this.fixture = fixture;
 
-		// The keyboard state MonoGame's SDL platform fills from key events.
-		private static readonly List<Keys> keyboard = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-
-		private void Press(Keys key)
-		{
-			fixture.Invoke(() => keyboard.Add(key));
-			fixture.Step(3);
-			fixture.Invoke(() => keyboard.Remove(key));
-			fixture.Step(30);
-		}
+		private void Press(Keys key) => fixture.Press(key, 3, 30);
 
 		// Job 5 + 21: New Game boots a session from the shipped Scripts.tsl and AnimationData.xml; its EntryPoint
 		// enters the first room with Akiro and the Professor, who talk (Enter closes each bubble), then the A key
@@ -50,15 +39,7 @@ namespace Game.Tests
 			});
 			Assert.True(room.WalkArea.IsWalkable(start));
 
-			fixture.Invoke(() => keyboard.Add(Keys.A));
-			try
-			{
-				Assert.True(fixture.StepUntil(() => NWGame.Session.Akiro.PositionX < start.X - 10, 120));
-			}
-			finally
-			{
-				fixture.Invoke(() => keyboard.Remove(Keys.A));
-			}
+			Assert.True(fixture.Hold(Keys.A, () => NWGame.Session.Akiro.PositionX < start.X - 10, 120));
 
 			var end = fixture.Invoke(() => NWGame.Session.Akiro.Position);
 			Assert.Equal(start.Y, end.Y);

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using NineWitches;
 using NineWitches.Menus;
@@ -33,17 +31,8 @@ namespace Game.Tests
 			});
 			Assert.True(fixture.StepUntil(() => TinyGame.Instance.CurrentScene is PressToStartScene, 2000));
 
-			// A key held down: MonoGame's SDL platform keeps the keys down in the list Keyboard.GetState reads.
-			var keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			fixture.Invoke(() => keys.Add(Keys.Enter));
-			try
-			{
-				Assert.True(fixture.StepUntil(() => TinyGame.Instance.CurrentScene is MainTitleScene, 600));
-			}
-			finally
-			{
-				fixture.Invoke(() => keys.Remove(Keys.Enter));
-			}
+			// A key held down.
+			Assert.True(fixture.Hold(Keys.Enter, () => TinyGame.Instance.CurrentScene is MainTitleScene, 600));
 		}
 	}
 }
