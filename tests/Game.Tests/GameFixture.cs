@@ -111,6 +111,20 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The state of the bubble a speech-bubble scene shows (read on the game thread).</summary>
+		public static SpeechBubbleState BubbleState(NineWitches.UI.UISpeechBubble scene) =>
+			((NineWitches.Effects.SpeechBubble)typeof(NineWitches.UI.UISpeechBubble).GetField("speechBubble", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scene)).State;
+
+		/// <summary>
+		/// Closes the speech bubble on screen once its text is typed, as a player who reads it presses Enter then (on the
+		/// game thread). A bubble closed while typing would leave its speaker talking.
+		/// </summary>
+		public static void CloseTypedBubble()
+		{
+			if (TinyGame.Instance.CurrentScene is NineWitches.UI.UISpeechBubble scene && BubbleState(scene) != SpeechBubbleState.Typing)
+				scene.PopScene();
+		}
+
 		public void Dispose()
 		{
 			work.CompleteAdding();

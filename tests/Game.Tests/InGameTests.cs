@@ -24,12 +24,16 @@ namespace Game.Tests
 		/// <summary>Holds a key down until the condition holds (or the steps run out).</summary>
 		private bool Hold(Keys key, Func<bool> until, int steps = 300) => fixture.Hold(key, until, steps);
 
-		/// <summary>Waits for the speech bubble an outcome opens and returns its text, closing it.</summary>
+		/// <summary>Waits for the speech bubble an outcome opens and returns its text, closing it once typed.</summary>
 		private string NextBubble()
 		{
 			string text = null;
 			Assert.True(fixture.StepUntil(() => (text = (TinyGame.Instance.CurrentScene as UISpeechBubble)?.Text) != null, 300));
-			fixture.Invoke(() => TinyGame.Instance.CurrentScene.PopScene());
+			Assert.True(fixture.StepUntil(() =>
+			{
+				GameFixture.CloseTypedBubble();
+				return TinyGame.Instance.CurrentScene is not UISpeechBubble;
+			}, 300));
 			return text;
 		}
 
@@ -78,7 +82,7 @@ namespace Game.Tests
 
 		// Job 22: A / Down on a target runs its outcome, X / Left its look-at outcome; a target with none runs
 		// the unhandled routines.
-		[Fact(Skip = "R7a: targeting after an outcome fails intermittently; under investigation")]
+		[Fact]
 		public void InteractAndLookAtRunTheTargetsOutcomesOrTheUnhandledRoutines()
 		{
 			var session = Start();
@@ -120,14 +124,15 @@ namespace Game.Tests
 		}
 
 		// Job 23: Ctrl switches the avatar to the other team member and back.
-		[Fact(Skip = "R7a: switching back to Akiro fails intermittently; under investigation")]
+		[Fact]
 		public void CtrlSwitchesTheAvatar()
 		{
 			var session = Start();
 			TeamUp(session);
 			Press(Keys.LeftControl);
 			Assert.Same(session.Professor, fixture.Invoke(() => session.Avatar));
-			Assert.True(fixture.StepUntil(() => session.Professor.IsIdle && session.Akiro.CanBeSelected, 300));
+			// Input pauses for 100 ms after a switch.
+			Assert.True(fixture.StepUntil(() => session.Professor.IsIdle && session.Akiro.CanBeSelected && !InputEngine.IsSuspended, 300));
 			Press(Keys.LeftControl);
 			Assert.Same(session.Akiro, fixture.Invoke(() => session.Avatar));
 		}

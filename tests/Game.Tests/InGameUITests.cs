@@ -53,10 +53,6 @@ namespace Game.Tests
 			Press(Keys.Enter);
 		}
 
-		/// <summary>The state of the bubble a speech-bubble scene shows (read on the game thread).</summary>
-		private static SpeechBubbleState BubbleState(UISpeechBubble scene) =>
-			((NineWitches.Effects.SpeechBubble)typeof(UISpeechBubble).GetField("speechBubble", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene)).State;
-
 		// Job 25: Tab opens the journal the Professor keeps (its LookAt outcome awaits the close-up) with the goal
 		// of the opening; Q closes it and the routine ends.
 		[Fact]
@@ -83,7 +79,7 @@ namespace Game.Tests
 			Press(Keys.Down, 2);
 			var bubble = Await<UISpeechBubble>();
 			Assert.Equal("Guten Tag.", fixture.Invoke(() => bubble.Text));
-			Assert.True(fixture.StepUntil(() => BubbleState(bubble) == SpeechBubbleState.Idle, 120));
+			Assert.True(fixture.StepUntil(() => GameFixture.BubbleState(bubble) == SpeechBubbleState.Idle, 120));
 			Press(Keys.Enter);
 
 			var menu = Await<UIOptionMenu>();
@@ -92,10 +88,10 @@ namespace Game.Tests
 			Press(Keys.Enter, 2);
 			bubble = Await<UISpeechBubble>();
 			Assert.Equal("Hermann. I keep the hall.", fixture.Invoke(() => bubble.Text));
-			Assert.Equal(SpeechBubbleState.Typing, fixture.Invoke(() => BubbleState(bubble)));
+			Assert.Equal(SpeechBubbleState.Typing, fixture.Invoke(() => GameFixture.BubbleState(bubble)));
 			Press(Keys.Enter, 30);
 			Assert.Same(bubble, Current);
-			Assert.Equal(SpeechBubbleState.Idle, fixture.Invoke(() => BubbleState(bubble)));
+			Assert.Equal(SpeechBubbleState.Idle, fixture.Invoke(() => GameFixture.BubbleState(bubble)));
 			Press(Keys.Enter);
 			Assert.True(fixture.StepUntil(() => menu.CanHandleInput, 120));
 			Press(Keys.Down);

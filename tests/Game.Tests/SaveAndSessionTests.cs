@@ -41,7 +41,7 @@ namespace Game.Tests
 		// The player closes speech bubbles.
 		private bool StepUntil(Func<bool> condition, int frames) => fixture.StepUntil(() =>
 		{
-			(TinyGame.Instance.CurrentScene as NineWitches.UI.UISpeechBubble)?.PopScene();
+			GameFixture.CloseTypedBubble();
 			return condition();
 		}, frames);
 

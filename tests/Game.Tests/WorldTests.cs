@@ -28,7 +28,7 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() =>
 			{
 				// The player closes each speech bubble of the opening.
-				(TinyGame.Instance.CurrentScene as NineWitches.UI.UISpeechBubble)?.PopScene();
+				GameFixture.CloseTypedBubble();
 				return NWGame.Session.Room != null && !NWGame.Session.IsAwaiting;
 			}, 1200));
 			return NWGame.Session;
