@@ -45,10 +45,6 @@ namespace Game.Tests
 			return session;
 		}
 
-		/// <summary>Akiro and the Professor walk as a team (scripts set it; the opening does not).</summary>
-		private void TeamUp(NWSession session) =>
-			fixture.Invoke(() => session.Akiro.TeamMode = session.Professor.TeamMode = TeamMode.Group);
-
 		private void PlaceAvatar(NWSession session, float x, float y) =>
 			fixture.Invoke(() => session.Avatar.Position = new Vector2(x, y));
 
@@ -57,7 +53,6 @@ namespace Game.Tests
 		public void TheAvatarWalksThePartnerFollowsAndATriggerAreaFires()
 		{
 			var session = Start();
-			TeamUp(session);
 			var (akiro, professor) = fixture.Invoke(() => (session.Akiro.Position, session.Professor.Position));
 			Assert.True(Hold(Keys.D, () => session.Akiro.PositionX > akiro.X + 60));
 			Assert.True(fixture.StepUntil(() => Vector2.Distance(session.Professor.Position, professor) > 20, 300));
@@ -128,7 +123,6 @@ namespace Game.Tests
 		public void CtrlSwitchesTheAvatar()
 		{
 			var session = Start();
-			TeamUp(session);
 			Press(Keys.LeftControl);
 			Assert.Same(session.Professor, fixture.Invoke(() => session.Avatar));
 			// Input pauses for 100 ms after a switch.
@@ -175,7 +169,6 @@ namespace Game.Tests
 		public void ExitsDoorsAndTheMapLeadToOtherLocations()
 		{
 			var session = Start();
-			TeamUp(session);
 			Assert.True(Hold(Keys.D, () => session.Location.Name == "Yard", 600));
 			Assert.True(fixture.StepUntil(() => session.Professor.Location == session.Location, 60));
 

@@ -141,6 +141,8 @@ namespace Game.Tests
 		{
 			var session = NewGame.Start(fixture);
 			var professor = session.Professor;
+			// On his own: as a group he would follow Akiro.
+			fixture.Invoke(() => professor.TeamMode = TeamMode.Separate);
 			Assert.True(fixture.Invoke(() => professor.MoveTo(new Vector2(250, 130))));
 			Assert.True(fixture.StepUntil(() => !professor.IsMoving, 600));
 			// Walks end within two pixels of the last waypoint.
