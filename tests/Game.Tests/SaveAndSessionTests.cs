@@ -212,8 +212,9 @@ namespace Game.Tests
 			Assert.Null(fixture.Invoke(() => NWGame.Session));
 		}
 
-		// Job 39: a declared achievement set completed is sent to the Steam stand-in as Achievement_<index+1>;
-		// without Steam the synchronisation stays pending (and is retried later).
+		// Job 39: meeting Hermann synchronises achievements: the SynchronizeAchievements routine completes the one
+		// his tag stands for, which is sent to the Steam stand-in as Achievement_<index+1>; without Steam the
+		// synchronisation stays pending (and is retried later).
 		[Fact]
 		public void CompletedAchievementsAreSynchronisedWithSteam()
 		{
@@ -224,14 +225,12 @@ namespace Game.Tests
 			Console.SetOut(output);
 			try
 			{
+				fixture.Invoke(() => session.DeclareAchievement("Later"));
+				fixture.Invoke(() => Outcome(session, "Hermann"));
+				Assert.True(StepUntil(() => session.GetAchievement("MetHermann").IsCompleted, 300));
 				fixture.Invoke(() =>
 				{
-					session.DeclareAchievement("Found");
-					session.DeclareAchievement("Lost");
-					session.GetAchievement("Lost").IsCompleted = true;
-					session.SynchronizeAchievements();
 					Assert.True(PlatformBridge.AchievementsBridge.PendingSynchronization);
-
 					steam.SetValue(null, true);
 					session.SynchronizeAchievements();
 					Assert.False(PlatformBridge.AchievementsBridge.PendingSynchronization);
@@ -243,8 +242,8 @@ namespace Game.Tests
 				Console.SetOut(console);
 			}
 
-			Assert.Contains("achievements stored: Achievement_2", output.ToString());
-			Assert.DoesNotContain("Achievement_1", output.ToString());
+			Assert.Contains("achievements stored: Achievement_1", output.ToString());
+			Assert.DoesNotContain("Achievement_2", output.ToString());
 		}
 	}
 }

@@ -293,6 +293,7 @@ walk-around Hermann waypoints 200,140;240,140 interval 100|200");
 		[InlineData("set-state Nobody to Lit", "There is no 'Thing' named 'Nobody'. Possible causes:\nThe entity is not defined or mispelled or the declaration script has not been added as a source file.")]
 		[InlineData("set-state Lamp to Dark", "The state 'Dark' is not declared.")]
 		[InlineData("set-tag Nope to true", "The tag 'Nope' is not declared.")]
+		[InlineData("set-achievement Nope to true", "The achievement 'Nope' is not declared.")]
 		[InlineData("declare-walk-area Floor polygon 0,0;10,0;10,10", "Coding context out of scope. The valid context for 'declare-walk-area' is 'RoomDeclaration'")]
 		public void CompilerRejectsUndeclaredNamesAndContexts(string line, string error)
 		{
