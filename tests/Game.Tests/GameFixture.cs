@@ -116,14 +116,15 @@ namespace Game.Tests
 			((NineWitches.Effects.SpeechBubble)typeof(NineWitches.UI.UISpeechBubble).GetField("speechBubble", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(scene)).State;
 
 		/// <summary>
-		/// Closes the speech bubble on screen once its text is typed, as a player who reads it presses Enter then (on the
-		/// game thread). A bubble closed while typing would leave its speaker talking.
+		/// Runs frames until the condition holds, closing each speech bubble once its text is typed, as a player who reads
+		/// it presses Enter then. A bubble closed while typing would leave its speaker talking.
 		/// </summary>
-		public static void CloseTypedBubble()
+		public bool StepUntilClosingBubbles(Func<bool> condition, int maxFrames) => StepUntil(() =>
 		{
 			if (TinyGame.Instance.CurrentScene is NineWitches.UI.UISpeechBubble scene && BubbleState(scene) != SpeechBubbleState.Typing)
 				scene.PopScene();
-		}
+			return condition();
+		}, maxFrames);
 
 		public void Dispose()
 		{

@@ -29,11 +29,7 @@ namespace Game.Tests
 		{
 			string text = null;
 			Assert.True(fixture.StepUntil(() => (text = (TinyGame.Instance.CurrentScene as UISpeechBubble)?.Text) != null, 300));
-			Assert.True(fixture.StepUntil(() =>
-			{
-				GameFixture.CloseTypedBubble();
-				return TinyGame.Instance.CurrentScene is not UISpeechBubble;
-			}, 300));
+			Assert.True(fixture.StepUntilClosingBubbles(() => TinyGame.Instance.CurrentScene is not UISpeechBubble, 300));
 			return text;
 		}
 

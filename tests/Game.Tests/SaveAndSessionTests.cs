@@ -39,11 +39,7 @@ namespace Game.Tests
 			session.BeginOutcome(session.ScriptLibrary.GetOutcome(target, null, verb), session.GetEntity<Thing>(target));
 
 		// The player closes speech bubbles.
-		private bool StepUntil(Func<bool> condition, int frames) => fixture.StepUntil(() =>
-		{
-			GameFixture.CloseTypedBubble();
-			return condition();
-		}, frames);
+		private bool StepUntil(Func<bool> condition, int frames) => fixture.StepUntilClosingBubbles(condition, frames);
 
 		// Runs frames until a session other than the given one has entered a room and awaits nothing.
 		private NWSession AwaitNextSession(NWSession old, int frames = 1500) =>

@@ -25,12 +25,8 @@ namespace Game.Tests
 				NWGame.Session.PushScene();
 				NWGame.Session.Run();
 			});
-			Assert.True(fixture.StepUntil(() =>
-			{
-				// The player closes each speech bubble of the opening.
-				GameFixture.CloseTypedBubble();
-				return NWGame.Session.Room != null && !NWGame.Session.IsAwaiting;
-			}, 1200));
+			// The player closes each speech bubble of the opening.
+			Assert.True(fixture.StepUntilClosingBubbles(() => NWGame.Session.Room != null && !NWGame.Session.IsAwaiting, 1200));
 			return NWGame.Session;
 		}
 	}
