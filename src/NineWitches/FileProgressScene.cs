@@ -265,9 +265,10 @@ namespace NineWitches
             }
 
             // Also waits for the session to stop saving, so completion never runs while a save is
-            // still in progress.
+            // still in progress. A failed load or save throws its own exception.
             if (task != null && task.IsCompleted && !NWGame.Session.IsSaving)
             {
+                task.GetAwaiter().GetResult();
                 task = null;
                 taskCompletedAction?.Invoke();
             }

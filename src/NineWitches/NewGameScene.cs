@@ -201,9 +201,11 @@ namespace NineWitches
                 waitSceneCooldown -= gameTime.ElapsedGameTime.Milliseconds;
             }
             // Continues only when loading has finished and the minimum display time has passed;
-            // clearing task first makes the callback run once.
+            // a failed load throws its own exception; clearing task first makes the callback run
+            // once.
             if (task != null && task.IsCompleted && waitSceneCooldown <= 0)
             {
+                task.GetAwaiter().GetResult();
                 task = null;
                 taskCompletedAction?.Invoke();
             }

@@ -52,16 +52,19 @@ namespace Game.Tests
 			Assert.Equal(Plane.Earth, fixture.Invoke(() => session.CurrentPlane));
 		}
 
-		// Job 32: as the soul, Up stops it and plays its perception.
+		// Job 32: as the soul, Up stops it and plays its perception, whose aura reaches the things around it.
 		[Fact]
 		public void TheSoulPerceivesWithUp()
 		{
 			var session = StartAsSoul();
+			// Between the cabinet and Hermann, some 60 to 70 pixels from each.
+			fixture.Invoke(() => session.Soul.Position = new Vector2(170, 150));
 			Press(Keys.Up);
 			fixture.Invoke(() =>
 			{
 				Assert.Equal("Perceive", session.Soul.CurrentAnimation.Name);
 				Assert.False(session.Soul.IsMoving);
+				Assert.NotEqual(0, session.PerceptionTargetParticles.Count);
 			});
 		}
 
@@ -102,8 +105,8 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() => TinyGame.Instance.CurrentScene == session, 60));
 		}
 
-		// Job 34: walking into the yard's gate starts the ambush: Akiro holds the Nambu with its eight rounds,
-		// the soldier (10 health) shoots back; Right fires one round.
+		// Job 34: walking into the yard's gate starts the ambush: Akiro (100 health) holds the Nambu with its eight
+		// rounds, the soldier (10 health) shoots back; Right fires one round.
 		[Fact]
 		public void TheAmbushArmsBothSidesAndRightShoots()
 		{
@@ -115,7 +118,7 @@ namespace Game.Tests
 				var nambu = Assert.IsType<Nambu>(akiro.Item);
 				Assert.Equal(8, nambu.Count);
 				Assert.Equal(10, soldier.Health);
-				Assert.Equal(10, akiro.Health);
+				Assert.Equal(100, akiro.Health);
 				Assert.IsType<Handgun>(soldier.Item);
 				Assert.NotNull(soldier.Controller);
 				nambu.ForceJam = true;
@@ -125,7 +128,7 @@ namespace Game.Tests
 			Assert.Equal(7, fixture.Invoke(() => ((Weapon)akiro.Item).Count));
 
 			// The soldier's controller fires at Akiro.
-			Assert.True(fixture.StepUntil(() => akiro.Health < 10, 900));
+			Assert.True(fixture.StepUntil(() => akiro.Health < 100, 900));
 		}
 
 		// Job 34: Up makes Akiro dodge in combat; a second dodge waits for the cooldown.
@@ -171,7 +174,9 @@ namespace Game.Tests
 		{
 			var session = StartAmbush();
 			var soldier = session.GetEntity<Soldier>("Soldier");
-			fixture.Invoke(() => soldier.Controller = null);
+			// The fight stays open once the soldier has left it (the yard's routine would end it), so that
+			// Challenging can send Satan away.
+			fixture.Invoke(() => { soldier.Controller = null; session.OnEnemiesClearedEvent = null; });
 			Assert.Equal(CombatDifficulty.Challenging, fixture.Invoke(() => session.CombatDifficulty));
 			Assert.False(fixture.Invoke(() => session.Satan.IsInRoom));
 
@@ -195,6 +200,27 @@ namespace Game.Tests
 
 			fixture.Invoke(() => session.CombatDifficulty = CombatDifficulty.Challenging);
 			Assert.True(fixture.StepUntil(() => !session.Satan.IsInRoom, 60));
+		}
+
+		// Job 34: with the shipped data, Right shoots the soldier dead; the last enemy leaving the fight runs the
+		// yard's routine, which ends the combat, and saving is allowed again.
+		[Fact]
+		public void ShootingTheLastEnemyDeadEndsTheCombat()
+		{
+			var session = StartAmbush();
+			var soldier = session.GetEntity<Soldier>("Soldier");
+			fixture.Invoke(() => soldier.Controller = null);
+			Assert.False(fixture.Invoke(() => session.CanSave));
+			for (int i = 0; i < 20 && fixture.Invoke(() => soldier.IsAlive); i++)
+			{
+				Assert.True(fixture.StepUntil(() => session.Akiro.IsIdle, 300));
+				Press(Keys.Right);
+			}
+
+			Assert.True(fixture.StepUntil(() => !session.IsCombatInProgress && !session.IsAwaiting, 600));
+			Assert.True(fixture.Invoke(() => session.CanSave));
+			// The pistol, taken away as the combat ends, leaves Akiro free to walk and interact again.
+			Assert.True(fixture.StepUntil(() => session.Akiro.IsIdle, 60));
 		}
 
 		/// <summary>Moves the selection of the menu's current group down to the button of the kind.</summary>

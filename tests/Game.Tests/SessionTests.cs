@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Microsoft.Xna.Framework.Input;
 using NineWitches;
 using TinyEngine;
@@ -44,6 +46,31 @@ namespace Game.Tests
 			var end = fixture.Invoke(() => NWGame.Session.Akiro.Position);
 			Assert.Equal(start.Y, end.Y);
 			Assert.True(room.WalkArea.IsWalkable(end));
+		}
+
+		// Job 5: a mistake in Scripts.tsl stops New Game with the compiler's own message (file, script, line, fault),
+		// not the session's complaint that it never booted.
+		[Fact]
+		public void AScriptErrorSurfacesFromNewGameWithTheCompilersMessage()
+		{
+			var path = Path.Combine(AppContext.BaseDirectory, "Content", "System", "Scripts.tsl");
+			var shipped = File.ReadAllText(path);
+			try
+			{
+				File.WriteAllText(path, shipped + "\n[Routine Broken]\nfrobnicate Akiro\n");
+				fixture.Invoke(() => TinyGame.Instance.PushScene(new NewGameScene()));
+				var error = Assert.Throws<InvalidOperationException>(() => fixture.Step(1500));
+				Assert.EndsWith("Scripts.tsl\nScript: Routine:Broken\nSource Line: frobnicate Akiro\nError: Unrecognized command 'frobnicate'.", error.Message);
+			}
+			finally
+			{
+				File.WriteAllText(path, shipped);
+				fixture.Invoke(() =>
+				{
+					NWGame.CloseSession();
+					TinyGame.Instance.ClearScenes();
+				});
+			}
 		}
 	}
 }

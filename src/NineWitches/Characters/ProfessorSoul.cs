@@ -261,7 +261,7 @@ namespace NineWitches.Characters
         /// </summary>
         protected override void OnUnselect()
         {
-            base.OnSelect();
+            base.OnUnselect();
 
             if (NWGame.Session.SuggestionEmitter == this)
                 NWGame.Session.EndSuggestion(false);

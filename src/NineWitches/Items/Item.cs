@@ -33,9 +33,10 @@ namespace NineWitches.Items
 		public ItemDrawOrder DrawOrder { get; set; }
 
 		/// <summary>
-		/// Gets a value indicating whether a use started by <see cref="BeginUse"/> is still running.
+		/// Gets a value indicating whether a use started by <see cref="BeginUse"/> is still running. Only the holder
+		/// updates the item, so a use ends when the item leaves its holder (a weapon taken away as combat ends).
 		/// </summary>
-		public bool IsBeingUsed => useInterval > 0;
+		public bool IsBeingUsed => useInterval > 0 && Parent != null;
 
 		/// <summary>
 		/// Gets or sets the time in milliseconds one use lasts; no new use can begin meanwhile.
