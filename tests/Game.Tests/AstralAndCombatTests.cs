@@ -221,6 +221,26 @@ namespace Game.Tests
 			Assert.True(fixture.Invoke(() => session.CanSave));
 			// The pistol, taken away as the combat ends, leaves Akiro free to walk and interact again.
 			Assert.True(fixture.StepUntil(() => session.Akiro.IsIdle, 60));
+
+			// A save made there, loaded with Akiro standing in the gate's trigger area, starts no fight again.
+			fixture.Invoke(() =>
+			{
+				session.Akiro.Position = new Vector2(240, 150);
+				Assert.True(session.Save(1));
+			});
+			Assert.True(fixture.StepUntil(() => !session.IsSaving, 300));
+			fixture.Invoke(() =>
+			{
+				NWGame.CloseSession();
+				TinyGame.Instance.ClearScenes();
+				NWGame.LoadSession("SaveGame1.sav");
+				NWGame.Session.PushScene();
+				NWGame.Session.Run();
+			});
+			var loaded = fixture.Invoke(() => NWGame.Session);
+			Assert.True(fixture.StepUntil(() => loaded.Room != null && !loaded.IsAwaiting, 600));
+			fixture.Step(30);
+			Assert.False(fixture.Invoke(() => loaded.IsCombatInProgress || loaded.GetEntity<Soldier>("Soldier").IsAlive));
 		}
 
 		/// <summary>Moves the selection of the menu's current group down to the button of the kind.</summary>
