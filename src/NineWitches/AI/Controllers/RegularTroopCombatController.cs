@@ -198,7 +198,7 @@ namespace NineWitches.AI.Controllers {
 				// An enemy within 20 units makes the character back off before anything else.
 				if (GameHelper.IsBetween(Host.EnemyDistance, 0, 20))
 					return Controller.moveAwayState;
-				else if (!Host.IsUsingItem && (attackCount == 0 || attackCount >= AttackRate.Maximum) && (exitCooldown <= 0 || attackCount >= AttackRate.Maximum))
+				else if (!Host.IsUsingItem && (exitCooldown <= 0 || attackCount >= AttackRate.Maximum))
 					return Controller.approachState;
 				return null;
 			}
