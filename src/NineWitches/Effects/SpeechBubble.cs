@@ -271,7 +271,7 @@ namespace NineWitches.Effects
             text.Position = Position;
             // Starts the text 26 px above the speech bubble anchor from the owner.
             text.PositionY -= 26;
-            if (NWGame.Session!.OutcomeTarget is Character)
+            if (Owner is Character)
             {
                 if (Owner!.IsFacingRight)
                     text.PositionX = text.PositionX - text.BoundingBox.Width / 2 - GameConfig.SpeechBubbleTextPadding.X + 8;
