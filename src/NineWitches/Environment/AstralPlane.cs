@@ -209,6 +209,15 @@ namespace NineWitches.Environment
                 scaleYTween.Start(TweenStyle.CubicEaseOut, scaleYTween.CurrentValue, 0, duration);
                 magnitudeTween.Start(TweenStyle.CubicEaseOut, magnitudeTween.CurrentValue, 0, duration);
             }
+            else
+            {
+                // Stop any running colour tweens so their callbacks cannot set the state back to Active.
+                for (int i = 0; i < currentAtmosphereColors.Length; i++)
+                {
+                    colorTweens[i].Stop();
+                    currentAtmosphereColors[i] = 1;
+                }
+            }
         }
 
         /// <summary>
