@@ -73,8 +73,8 @@ namespace NineWitches
         internal static Rectangle BaseArea = new Rectangle(0, 0, BaseWidth, BaseHeight);
 
         internal static readonly Vector2 ChickenThreatDetectionRange = new Vector2(25, 15);
-        internal static readonly Vector2 ControlHelpBottomPosition = new Vector2(VirtualCenter.X, 162);
-        internal static readonly Vector2 ControlHelpTopPosition = new Vector2(VirtualCenter.X, 25);
+        internal static readonly Vector2 ControlHelpBottomPosition = new Vector2(BaseWidth / 2f, 162);
+        internal static readonly Vector2 ControlHelpTopPosition = new Vector2(BaseWidth / 2f, 25);
         internal static readonly Vector2 FontCorrectionOffset = new Vector2(0, -0.5f);
         /// <summary>
         /// Safe area inset by 5 on each side: 5, 5, 310 wide, 170 high.
