@@ -115,7 +115,7 @@ namespace NineWitches
                 DrawVisualEffects(gameTime, VisualEffectDrawOrder.Front);
             }
 
-            if (NWGame.Session.HUD.Inventory.IsSceneActive)
+            if (!NWGame.Session.HUD.Inventory.IsSceneActive)
             {
                 DrawInteractionFrame(gameTime);
             }
