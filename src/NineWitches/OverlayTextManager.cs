@@ -67,6 +67,10 @@ namespace NineWitches
             {
                 textOverlay.Tweens.ColorTween = ColorTween.StartNew(TweenStyle.CubicEaseIn, Color.Transparent, color, fadeDuration);
             }
+            else
+            {
+                textOverlay.Color = color;
+            }
 
             // The indexer replaces any label already stored under this name instead of throwing,
             // so showing a name again swaps in the new sprite.
