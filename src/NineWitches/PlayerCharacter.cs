@@ -1108,6 +1108,7 @@ namespace NineWitches
             if (leader.Location == null)
             {
                 Unparent();
+                return true;
             }
             else
             {
