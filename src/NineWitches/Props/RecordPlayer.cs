@@ -14,6 +14,7 @@ namespace NineWitches.Props
     {
         #region Fields
 
+        private bool hasRecord;
         private bool isPlaying;
         /// <summary>
         /// The record uses the environment atlas, not the player's own atlas.
@@ -43,7 +44,18 @@ namespace NineWitches.Props
         /// </summary>
         [PersistentProperty]
         [TinyProperty]
-        public bool HasRecord { get; set; }
+        public bool HasRecord
+        {
+            get => this.hasRecord;
+            set
+            {
+                if (value != this.hasRecord)
+                {
+                    this.hasRecord = value;
+                    this.Invalidate();
+                }
+            }
+        }
 
         /// <summary>
         /// Gets or sets a value indicating whether the record is on and playing.
