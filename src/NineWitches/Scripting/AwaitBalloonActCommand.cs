@@ -76,6 +76,7 @@ namespace NineWitches.Scripting
         /// </summary>
         protected override void OnExecutionCompleted()
         {
+            if (characterWithBalloon == null) return;
             characterWithBalloon = null;
             character.Position = destination;
         }
