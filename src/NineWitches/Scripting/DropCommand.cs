@@ -25,8 +25,8 @@ namespace NineWitches.Scripting
             {
                 var offset = Parser.ParseVector2Flag( this,OffsetFlag,Vector2.Zero );
                 // The offset is mirrored when the avatar faces left. For example, (20,5) becomes
-                // (-20,-5), so both X and Y flip.
-                if (NWGame.Session.Avatar.IsFacingLeft) offset *= -1;
+                // (-20,5), so only X flips.
+                if (NWGame.Session.Avatar.IsFacingLeft) offset.X = -offset.X;
                 item.Position = NWGame.Session.Avatar.Position+offset;
                 NWGame.Session.Location.Inventory.Add( item );
             }
