@@ -46,7 +46,7 @@ namespace NineWitches.Scripting
         /// <summary>
         /// Completes once the soul has reached its hereafter state.
         /// </summary>
-        public override bool IsAwaiting => soul.CharacterState is SoulHereafterState;
+        public override bool IsAwaiting => soul?.CharacterState is SoulHereafterState;
         #endregion Public properties
     }
 }
