@@ -12,7 +12,7 @@ internal sealed class PlayAmbientSoundCommand : AwaitableCommand
     private SoundCueInstance instance;
 
     internal PlayAmbientSoundCommand(Script script, string source, StatementArgs args)
-        : base(script, source, args, 1, Statement.RoomSoundCueFlag, Statement.LoopedFlag, Statement.VolumeFlag)
+        : base(script, source, args, 1, Statement.RoomSoundCueFlag, Statement.LoopedFlag, Statement.VolumeFlag, Statement.CategoryFlag)
     {
         CheckName(0);
         // Only the volume is checked at load time; the category flag is read only when the cue has
