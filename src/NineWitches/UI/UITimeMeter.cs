@@ -52,7 +52,7 @@ namespace NineWitches.UI
         /// <summary>
         /// Gets the current elapsed time.
         /// </summary>
-        public int ElapsedTime { get; private set; }
+        public int ElapsedTime { get => elapsedTime; private set => elapsedTime = value; }
 
         /// <summary>
         /// Hides this instance.
