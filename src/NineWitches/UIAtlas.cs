@@ -61,6 +61,7 @@ namespace NineWitches
       InventoryPageBulletEmpty = this["InventoryPageBulletEmpty"];
       InventoryRightArrow = this["InventoryRightArrow"];
       InventoryRightArrowOn = this["InventoryRightArrowOn"];
+      InventorySelectionMark = this["InventorySelectionMark"];
       InventorySlotGlow = this["InventorySlotGlow"];
       InventorySlotSelector = this["InventorySlotSelector"];
       JournalBack = this["JournalBack"];
