@@ -993,8 +993,14 @@ namespace SylaTo
                 Room?.UnloadContent();
                 ContentLibrary?.Dispose();
                 ScriptMachine.Clear();
-                saveTaskInfo?.Dispose();
-                screenshot.Dispose();
+                // A save still being written keeps its streams. Waiting for it here would hang,
+                // because the task reads the screenshot through this thread.
+                if (saveTask is null || saveTask.IsCompleted)
+                {
+                    saveTaskInfo?.Dispose();
+                    screenshot.Dispose();
+                }
+
                 Current = null;
                 SoundEngine.StopAll();
                 IsDisposed = true;
@@ -1124,8 +1130,16 @@ namespace SylaTo
             // auto-save cooldown only change after the background write has finished.
             if (saveTask is not null && saveTask.IsCompleted)
             {
-                OnSaveCompleted(saveTaskInfo.IsAutoSave);
-                SaveFileName = saveTaskInfo.FileName;
+                if (saveTask.IsFaulted)
+                {
+                    Console.WriteLine("[GameSession] OnUpdate - Exception writing save file [" + saveTask.Exception + "].");
+                }
+                else
+                {
+                    OnSaveCompleted(saveTaskInfo.IsAutoSave);
+                    SaveFileName = saveTaskInfo.FileName;
+                }
+
                 saveTask = null;
                 saveTaskInfo?.Dispose();
                 saveTaskInfo = null;
