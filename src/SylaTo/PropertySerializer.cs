@@ -222,7 +222,7 @@ namespace SylaTo
                     output.WriteAttributeString(storageName, XmlConverterExtension.ToString(value));
                 }
             }
-            else if (propertyInfo.PropertyType == typeof(Script))
+            else if (typeof(Script).IsAssignableFrom(propertyInfo.PropertyType))
             {
                 Script value = propertyInfo.GetValue(obj) as Script;
                 if (value != null)
