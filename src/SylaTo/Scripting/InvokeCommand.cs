@@ -78,6 +78,11 @@ namespace SylaTo.Scripting
             }
 
             var method = GameSession.Current.TinyScript.GetMethod(instance.GetType(), methodName);
+            if (method == null)
+            {
+                ScriptExceptionBuilder.ThrowUnrecognizedPropertyError(this, methodName);
+                return;
+            }
             method.Invoke(instance);
         }
     }
