@@ -44,8 +44,8 @@ namespace SylaTo.Scripting
                 return;
             }
 
-            // The thing's current position supplies any fallback at execution.
-            Vector2 target = Parser.ParsePosition(this, 2, thing.Position);
+            // The thing's current position supplies any fallback at execution, or zero for a relative offset.
+            Vector2 target = Parser.ParsePosition(this, 2, HasFlag(Statement.RelativeFlag) ? Vector2.Zero : thing.Position);
             if (HasFlag(Statement.RelativeFlag))
             {
                 // With the relative flag the target is an offset. A thing at (10,10) with target

@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using TinyEngine;
 
 namespace SylaTo.Scripting
@@ -24,9 +25,9 @@ namespace SylaTo.Scripting
             thing = CheckEntity<Thing>(0);
             if (thing == null)
                 return;
-            // An unparsable end value falls back to the current position, giving a tween that
-            // stays in place.
-            var endValue = Parser.ParseVector2(this, EndValueIndex, thing.Position);
+            // An "x" or "y" component keeps the current position's value, or zero for a relative
+            // offset, so that axis stays in place.
+            var endValue = Parser.ParseVector2(this, EndValueIndex, HasFlag(Statement.RelativeFlag) ? Vector2.Zero : thing.Position);
             // With the relative flag the end value is an offset; for example, (10, 0) from (100,
             // 50) ends at (110, 50).
             if (HasFlag(Statement.RelativeFlag))
