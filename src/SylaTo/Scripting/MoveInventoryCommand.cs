@@ -19,7 +19,7 @@ namespace SylaTo.Scripting
             {
                 // This loop ends only if adding an item to the target removes it from the source
                 // inventory.
-                while (source.Inventory.Count > 0)
+                while (source != target && source.Inventory.Count > 0)
                 {
                     target.Inventory.Add(source.Inventory[0]);
                 }
