@@ -87,6 +87,8 @@ namespace SylaTo.Scripting
             object instance;
             string propertyName;
             ParseProperty(Args.Clauses[0], true, out instance, out propertyName);
+            if (instance == null)
+                return;
 
             TinyProperty progValue = GameSession.Current.TinyScript.GetProperty(instance.GetType(), propertyName);
 
