@@ -10,7 +10,7 @@ namespace SylaTo.Scripting
             CheckKeyword(1, "to");
             // The literal "null" clears the state and needs no declaration. Any other state must
             // be declared on the thing.
-            if (args.Clauses[2] != "null")
+            if (thing != null && args.Clauses[2] != "null")
             {
                 if (!thing.IsStateDeclared(args.Clauses[2]))
                     ScriptExceptionBuilder.ThrowUndeclaredStateError(this, args.Clauses[2]);
