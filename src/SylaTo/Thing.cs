@@ -1291,7 +1291,7 @@ namespace SylaTo
                 }
             }
 
-            if (IsMoving)
+            if (IsMoving || IsMovingToWaypoint)
             {
                 // Facing
                 if (CanFlip)
