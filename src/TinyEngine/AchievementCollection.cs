@@ -34,7 +34,7 @@ namespace TinyEngine
         /// </summary>
         protected override void SetItem(int index, Achievement item)
         {
-            CheckItem(item);
+            if (item == null || this[index].Id != item.Id) CheckItem(item);
             base.SetItem(index, item);
         }
 
