@@ -42,8 +42,9 @@ namespace TinyEngine
         /// </summary>
         protected override void RemoveItem(int index)
         {
-            if (Animation.CurrentFrame == Items[index]) Animation.GoTo(FramePosition.FirstFrame);
+            bool wasCurrent = Animation.CurrentFrame == Items[index];
             base.RemoveItem(index);
+            if (wasCurrent && Count > 0) Animation.GoTo(FramePosition.FirstFrame);
             Animation.Invalidate();
         }
 
