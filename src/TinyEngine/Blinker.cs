@@ -132,8 +132,9 @@ namespace TinyEngine
             if (Count > 0) counter++;
             if (Count > 0 && Count == counter)
             {
-                // Stop leaves CurrentValue as it is.
-                Stop();
+                // The last switch is made, then the run ends with Count kept for Restart.
+                CurrentValue = CurrentValue.Equals(value1) ? value2 : value1;
+                IsRunning = false;
                 return;
             }
             elapsedInterval = Interval;
