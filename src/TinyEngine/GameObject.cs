@@ -32,7 +32,7 @@ namespace TinyEngine
         /// <value><c>true</c> if this instance can be updated; otherwise, <c>false</c>.</value>
         public virtual bool CanUpdate
         {
-            get { return true; }
+            get { return !IsPaused; }
         }
 
         /// <summary>
