@@ -48,6 +48,12 @@ namespace TinyEngine
                 return;
             }
 
+            if (FadeAge == 0)
+            {
+                color = FinalColor;
+                return;
+            }
+
             // Age counts down, so the blend moves from InitialColor toward FinalColor: FadeAge
             // 1000, Age 250 gives 25% initial and 75% final.
             Single percentageComplete = (Single)Age / FadeAge;
