@@ -45,6 +45,7 @@ namespace TinyEngine
         private int lastNamePoppedIndex = -1;
         private readonly Dictionary<string, SoundEffect> soundEffects = new Dictionary<string, SoundEffect>();
         private SoundCueInstance[] instancePool;
+        private string[] instancePoolNames;
         private int lockCooldown;
         #endregion
         #region Methods
@@ -85,6 +86,7 @@ namespace TinyEngine
             // The pool size is fixed here; at most instanceLimit instances exist at once and extra
             // plays return null while all are busy.
             instancePool = new SoundCueInstance[instanceLimit];
+            instancePoolNames = new string[instanceLimit];
             IsLooped = isLooped;
             PopMode = popMode;
             Volume = volume;
@@ -277,9 +279,8 @@ namespace TinyEngine
             int lastAvailableIndex = -1;
             for (int i = 0; i < instancePool.Length; i++)
             {
-                // Prefers reusing a stopped instance of the same cue; since every pooled instance
-                // belongs to this cue, the first stopped one matches.
-                if (instancePool[i]?.SoundCue.Name == name && instancePool[i].State == SoundState.Stopped)
+                // Prefers reusing a stopped instance that was created for the same variation.
+                if (instancePool[i] != null && instancePoolNames[i] == name && instancePool[i].State == SoundState.Stopped)
                 {
                     instance = instancePool[i];
                     break;
@@ -299,6 +300,7 @@ namespace TinyEngine
                 instance = new SoundCueInstance(this, soundEffects[name]);
                 instancePool[lastAvailableIndex]?.Dispose();
                 instancePool[lastAvailableIndex] = instance;
+                instancePoolNames[lastAvailableIndex] = name;
             }
             if (instance != null)
             {
