@@ -667,7 +667,7 @@ namespace NineWitches
             // plays at 0.5. From 1.8 outward it holds at the 0.2 floor, so off-screen sounds stay
             // faintly audible.
             float volume = MathHelper.Clamp(2f - deltaV.Length(), 0.2f, 1f);
-            sound.Volume = volume * sound.SoundCue.GetBaseVolume();
+            sound.Volume = volume * sound.SoundCue.Volume;
 
             // Pan follows the horizontal half-screen offset. A source at the left screen edge pans
             // fully left, and anything further out is clamped to -1 or 1.

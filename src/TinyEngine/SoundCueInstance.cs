@@ -49,9 +49,9 @@ namespace TinyEngine
         {
             if (!IsDisposed)
             {
-                // Fades up to the cue volume already scaled by its category, which Volume then
-                // scales by the category a second time.
-                SoundEngine.FadeSound(this, FadeMode.In, duration, SoundCue.GetBaseVolume());
+                // Fades up to the unscaled cue volume, which Volume then
+                // scales by the category.
+                SoundEngine.FadeSound(this, FadeMode.In, duration, SoundCue.Volume);
             }
         }
         public void FadeOut(int duration)
@@ -85,7 +85,7 @@ namespace TinyEngine
         {
             if (!IsDisposed)
             {
-                Volume = SoundCue.GetBaseVolume();
+                Volume = SoundCue.Volume;
             }
         }
         public void Resume()
