@@ -136,7 +136,7 @@ namespace TinyEngine
             // moves by about 0.167.
             Position += Velocity * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            Rotation *= RotationInertia;
+            RotationSpeed *= RotationInertia;
             Rotation += RotationSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // Tweens run after the physics step, so a tween that writes Position or Rotation has
@@ -570,12 +570,12 @@ namespace TinyEngine
             {
                 if (Effects.HasFlag(SpriteEffects.FlipHorizontally))
                 {
-                    box2.X = (copy.Left + (copy.Right - box2.Right)) * ScaleX;
+                    box2.X = copy.Left + (copy.Right - box2.Right);
                 }
 
                 if (Effects.HasFlag(SpriteEffects.FlipVertically))
                 {
-                    box2.Y = (copy.Top + (copy.Bottom - box2.Bottom)) * ScaleY;
+                    box2.Y = copy.Top + (copy.Bottom - box2.Bottom);
                 }
             }
 
