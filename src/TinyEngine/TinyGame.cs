@@ -414,7 +414,7 @@ namespace TinyEngine
         public Vector2 ClampToFloatingPointPrecision(Vector2 value, int decimals)
         {
             // A precision of -1 returns the value unchanged.
-            if (FloatingPointPrecision != -1)
+            if (decimals != -1)
                 return GameHelper.Round(value, decimals);
 
             return value;
@@ -438,7 +438,7 @@ namespace TinyEngine
         /// <returns>The value.</returns>
         public float ClampToFloatingPointPrecision(float value, int decimals)
         {
-            if (FloatingPointPrecision != -1)
+            if (decimals != -1)
                 return GameHelper.Round(value, decimals);
 
             return value;
