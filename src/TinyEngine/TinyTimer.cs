@@ -68,7 +68,8 @@ namespace TinyEngine
 					// they were at completion.
 					if (OnComplete != null)
 						OnComplete();
-					Stop();
+					if (ElapsedTime >= Duration)
+						Stop();
 				}
 			}
 		}
