@@ -143,7 +143,7 @@ namespace TinyEngine
 		/// <returns>Screen position</returns>
 		public Point ToDisplay(Point virtualPosition)
 		{
-			var vector = Vector2.Transform(new Vector2(virtualPosition.X, virtualPosition.Y) + new Vector2(Viewport.X, Viewport.Y), GetTransformationMatrix());
+			var vector = Vector2.Transform(new Vector2(virtualPosition.X, virtualPosition.Y), GetTransformationMatrix()) + new Vector2(Viewport.X, Viewport.Y);
 			return vector.ToPoint();
 		}
 
