@@ -100,15 +100,18 @@ namespace TinyEngine
 		/// <param name="particles">Deferred instance of the Particle object.</param>
 		protected void RegisterParticles(ParticleEffect particles)
 		{
+			// If this particle is already in the list, there is nothing to register
+			if (particleList != null && System.Array.IndexOf<ParticleEffect>(particleList, particles) != -1)
+				return;
+
 			// Resize list
 			if (particleList == null)
 				particleList = new ParticleEffect[1];
 			else
 				System.Array.Resize<ParticleEffect>(ref particleList, particleList.Length + 1);
 
-			// If this particle isn't in the list, then register it
-			if (System.Array.IndexOf<ParticleEffect>(particleList, particles) == -1)
-				particleList[particleList.Length - 1] = particles ?? throw new System.ArgumentNullException(nameof(particles));
+			// Register it in the new slot
+			particleList[particleList.Length - 1] = particles ?? throw new System.ArgumentNullException(nameof(particles));
 		}
 
 		#region IPoolable Members
