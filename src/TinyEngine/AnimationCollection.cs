@@ -57,7 +57,7 @@ namespace TinyEngine
         /// </summary>
         protected override void SetItem(int index, SpriteAnimation item)
         {
-            CheckItem(item);
+            if (item == null || this[index].Name != item.Name) CheckItem(item);
             base.SetItem(index, item);
         }
 
