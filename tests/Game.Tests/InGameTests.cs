@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using NineWitches;
@@ -79,6 +80,10 @@ namespace Game.Tests
 			var session = Start();
 			PlaceAvatar(session, 215, 145);
 			Assert.True(fixture.StepUntil(() => session.Akiro.InteractiveTarget?.Name == "Hermann", 60));
+			// The target is framed in ordinary play, with its corner marks one unit outside its box.
+			fixture.Step();
+			var marks = (ImageSprite[])typeof(NineWitches.Effects.InteractionFrame).GetField("marks", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Assert.Equal(fixture.Invoke(() => session.Akiro.InteractiveTarget.InteractionFrameBox.GetPoint(RectanglePoint.LeftTop, -1, -1)), fixture.Invoke(() => marks[0].Position));
 			Press(Keys.Left);
 			Assert.Equal("A man in a hat.", NextBubble());
 			Assert.True(fixture.StepUntil(() => !session.IsAwaiting && session.Akiro.CanPerformInteraction, 120));

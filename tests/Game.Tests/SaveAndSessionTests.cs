@@ -92,6 +92,21 @@ namespace Game.Tests
 				Assert.Equal(2, loaded.Chapter);
 				Assert.False(loaded.AllowHellGag);
 			});
+
+			// A save made just before the session closes is still written whole.
+			fixture.Invoke(() =>
+			{
+				loaded.Akiro.Position = new Vector2(80, 150);
+				Assert.True(loaded.Save(2));
+				NWGame.CloseSession();
+			});
+			fixture.Step(60);
+			fixture.Invoke(() =>
+			{
+				NWGame.LoadSession("SaveGame2.sav");
+				Assert.False(NWGame.Session.IsNewSession);
+				Assert.Equal(new Vector2(80, 150), NWGame.Session.Akiro.Position);
+			});
 		}
 
 		// Job 6: a save whose major version the session does not accept (or a missing one) starts a new game.
