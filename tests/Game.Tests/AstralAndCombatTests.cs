@@ -39,7 +39,7 @@ namespace Game.Tests
 			return fixture.Hold(key, condition, maxFrames);
 		}
 
-		// Job 31: as the Professor, Right sends the soul out (the soul becomes the avatar on the astral plane);
+		// As the Professor, Right sends the soul out (the soul becomes the avatar on the astral plane);
 		// as the soul, Right brings it back and the Professor wakes.
 		[Fact]
 		public void TranceSendsTheSoulOutAndBringsItBack()
@@ -52,7 +52,7 @@ namespace Game.Tests
 			Assert.Equal(Plane.Earth, fixture.Invoke(() => session.CurrentPlane));
 		}
 
-		// Job 32: as the soul, Up stops it and plays its perception, whose aura reaches the things around it.
+		// As the soul, Up stops it and plays its perception, whose aura reaches the things around it.
 		[Fact]
 		public void TheSoulPerceivesWithUp()
 		{
@@ -68,7 +68,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 33: the soul talks to Hermann (Down) and links with his mind; planting a thought with nothing
+		// The soul talks to Hermann (Down) and links with his mind; planting a thought with nothing
 		// targeted (Down) walks him to the soul; the link breaks once he is more than 190 pixels away.
 		[Fact]
 		public void TheSoulPlantsAThoughtInHermann()
@@ -91,7 +91,7 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() => !session.IsSuggestionInProgress, 30));
 		}
 
-		// Job 19: Escape opens the pause menu over the session and pauses it; Escape on its root resumes.
+		// Escape opens the pause menu over the session and pauses it; Escape on its root resumes.
 		[Fact]
 		public void EscapePausesAndResumes()
 		{
@@ -105,7 +105,7 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() => TinyGame.Instance.CurrentScene == session, 60));
 		}
 
-		// Job 34: walking into the yard's gate starts the ambush: Akiro (100 health) holds the Nambu with its eight
+		// Walking into the yard's gate starts the ambush: Akiro (100 health) holds the Nambu with its eight
 		// rounds, the soldier (10 health) shoots back; Right fires one round.
 		[Fact]
 		public void TheAmbushArmsBothSidesAndRightShoots()
@@ -131,7 +131,7 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() => akiro.Health < 100, 900));
 		}
 
-		// Job 34: Up makes Akiro dodge in combat; a second dodge waits for the cooldown.
+		// Up makes Akiro dodge in combat; a second dodge waits for the cooldown.
 		[Fact]
 		public void UpDodgesInCombat()
 		{
@@ -146,7 +146,7 @@ namespace Game.Tests
 			Assert.True(fixture.Invoke(() => akiro.PositionX) > start + 10);
 		}
 
-		// Job 34: during the fight Down picks up the knife lying in the yard (Akiro's hands take it instead of
+		// During the fight Down picks up the knife lying in the yard (Akiro's hands take it instead of
 		// the pistol) and Right swings it.
 		[Fact]
 		public void TheKnifeIsPickedUpAndSwung()
@@ -167,7 +167,7 @@ namespace Game.Tests
 			Assert.True(Hold(Keys.Right, () => akiro.IsUsingItem && akiro.Item is MeleeWeapon, 10));
 		}
 
-		// Job 13 + 34: Easy, chosen in the pause menu during the fight, brings Satan in as Akiro's ally, whose
+		// Easy, chosen in the pause menu during the fight, brings Satan in as Akiro's ally, whose
 		// lightning kills the soldier, who leaves the fight; Challenging sends Satan away.
 		[Fact]
 		public void EasyDifficultyBringsSatanToFightTheSoldier()
@@ -202,7 +202,7 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() => !session.Satan.IsInRoom, 60));
 		}
 
-		// Job 34: with the shipped data, Right shoots the soldier dead; the last enemy leaving the fight runs the
+		// With the shipped data, Right shoots the soldier dead; the last enemy leaving the fight runs the
 		// yard's routine, which ends the combat, and saving is allowed again.
 		[Fact]
 		public void ShootingTheLastEnemyDeadEndsTheCombat()

@@ -15,7 +15,7 @@ namespace Game.Tests
 
 		public CombatTests(GameFixture fixture) => this.fixture = fixture;
 
-		// Job 34: a shot spends one round and its bullet wounds the enemy in its line; an empty gun does not fire.
+		// A shot spends one round and its bullet wounds the enemy in its line; an empty gun does not fire.
 		[Fact]
 		public void ShootingSpendsAmmoAndTheBulletHitsTheEnemy()
 		{
@@ -44,7 +44,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 34: a jammed pistol takes the shot without firing, and Akiro cannot shoot until he has cleared it.
+		// A jammed pistol takes the shot without firing, and Akiro cannot shoot until he has cleared it.
 		[Fact]
 		public void AJammedPistolFiresAgainOnlyOnceCleared()
 		{
@@ -73,7 +73,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 34: a swing wounds an enemy within reach of the blade and misses one farther away.
+		// A swing wounds an enemy within reach of the blade and misses one farther away.
 		[Fact]
 		public void AMeleeSwingHitsOnlyAnEnemyWithinReach()
 		{

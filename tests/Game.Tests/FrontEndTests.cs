@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 4, 9-12 and 14-17: the title and settings menus, driven by key presses as a player does.</summary>
+	/// <summary>The title and settings menus, driven by key presses as a player does.</summary>
 	[Collection("Game")]
 	public class FrontEndTests
 	{

@@ -45,7 +45,7 @@ namespace Game.Tests
 		private void PlaceAvatar(NWSession session, float x, float y) =>
 			fixture.Invoke(() => session.Avatar.Position = new Vector2(x, y));
 
-		// Job 21: WASD walks the avatar, the partner follows the leader, and a trigger area starts its routine.
+		// WASD walks the avatar, the partner follows the leader, and a trigger area starts its routine.
 		[Fact]
 		public void TheAvatarWalksThePartnerFollowsAndATriggerAreaFires()
 		{
@@ -72,7 +72,7 @@ namespace Game.Tests
 
 		private static bool Awaits(NWSession session, SylaTo.Scripting.Script script) => script != null && session.IsAwaitingScript(script);
 
-		// Job 22: A / Down on a target runs its outcome, X / Left its look-at outcome; a target with none runs
+		// A / Down on a target runs its outcome, X / Left its look-at outcome; a target with none runs
 		// the unhandled routines.
 		[Fact]
 		public void InteractAndLookAtRunTheTargetsOutcomesOrTheUnhandledRoutines()
@@ -104,7 +104,7 @@ namespace Game.Tests
 			Assert.Equal("Nothing special.", NextBubble());
 		}
 
-		// Job 22: the outcome for the target's current state comes before its stateless one.
+		// The outcome for the target's current state comes before its stateless one.
 		[Theory]
 		[InlineData("OutOfOrder", "Outcome:Telephone OutOfOrder")]
 		[InlineData("", "Outcome:Telephone")]
@@ -119,7 +119,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 23: Ctrl switches the avatar to the other team member and back.
+		// Ctrl switches the avatar to the other team member and back.
 		[Fact]
 		public void CtrlSwitchesTheAvatar()
 		{
@@ -132,7 +132,7 @@ namespace Game.Tests
 			Assert.Same(session.Akiro, fixture.Invoke(() => session.Avatar));
 		}
 
-		// Job 24: Y / Up opens Akiro's inventory (an empty one runs Akiro-EmptyInventory); inside, Up examines
+		// Y / Up opens Akiro's inventory (an empty one runs Akiro-EmptyInventory); inside, Up examines
 		// the object and Down uses it with the target: the target's outcome with that object, else with any
 		// object, else the unhandled compound routine.
 		[Fact]
@@ -165,7 +165,7 @@ namespace Game.Tests
 			}
 		}
 
-		// Job 35: walking into an exit, opening a door and choosing a site on the map move the team.
+		// Walking into an exit, opening a door and choosing a site on the map move the team.
 		[Fact]
 		public void ExitsDoorsAndTheMapLeadToOtherLocations()
 		{

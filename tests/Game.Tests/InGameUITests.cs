@@ -53,7 +53,7 @@ namespace Game.Tests
 			Press(Keys.Enter);
 		}
 
-		// Job 25: Tab opens the journal the Professor keeps (its LookAt outcome awaits the close-up) with the goal
+		// Tab opens the journal the Professor keeps (its LookAt outcome awaits the close-up) with the goal
 		// of the opening; Q closes it and the routine ends.
 		[Fact]
 		public void TabOpensTheJournalWithTheGoals()
@@ -69,7 +69,7 @@ namespace Game.Tests
 			Assert.False(fixture.Invoke(() => session.IsAwaiting));
 		}
 
-		// Job 26 + 27: talking to Hermann shows his greeting in a bubble, then the option menu; Enter on "Who are
+		// Talking to Hermann shows his greeting in a bubble, then the option menu; Enter on "Who are
 		// you?" runs the block routine, whose bubble types its text: Enter first finishes the typing, the next closes
 		// it; the #quit option closes the menu and ends the outcome.
 		[Fact]
@@ -100,7 +100,7 @@ namespace Game.Tests
 			Assert.False(fixture.Invoke(() => session.IsAwaiting));
 		}
 
-		// Job 29: the reliquary opens only with the white bead on slot 0 and the dark bead on slot 1 (clockwise
+		// The reliquary opens only with the white bead on slot 0 and the dark bead on slot 1 (clockwise
 		// moves skip slot 1 and hop the other bead); Enter then takes the key into the avatar's inventory.
 		[Fact]
 		public void TheReliquaryOpensWithTheBeadsOnTheSecretSlotsAndGivesTheKey()
@@ -125,7 +125,7 @@ namespace Game.Tests
 		private static string SpriteText(object scene, string field) =>
 			((TextSprite)scene.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene)).Text;
 
-		// Job 30: the cabinet shows the passports close-up with both passport numbers (drawn from their range at
+		// The cabinet shows the passports close-up with both passport numbers (drawn from their range at
 		// the start), then an image close-up from the UI atlas; Q closes each and returns to the option menu.
 		[Fact]
 		public void CloseUpsShowThePassportNumbersAndTheImage()
@@ -150,7 +150,7 @@ namespace Game.Tests
 			Await<UIOptionMenu>();
 		}
 
-		// Job 36: the cabinet's note shows a tutorial popup, closed with Q; then a top message, the journal's
+		// The cabinet's note shows a tutorial popup, closed with Q; then a top message, the journal's
 		// control hint at the bottom (a top hint would hide the message), and (the goal being complete) the "notebook updated" notice once the outcome ends.
 		[Fact]
 		public void ANoteShowsATutorialPopupAMessageAHintAndTheNotebookNotice()
@@ -177,7 +177,7 @@ namespace Game.Tests
 			Assert.Equal("Messages.NotebookUpdated", fixture.Invoke(() => SpriteText(session.HUD.Message, "textSprite")));
 		}
 
-		// Job 28: in the Yard, using the coin (Up opens the inventory, Down uses it) on the telephone lifts the
+		// In the Yard, using the coin (Up opens the inventory, Down uses it) on the telephone lifts the
 		// receiver; Left turns the selector clockwise and Enter dials its digit; after three digits the dial closes
 		// and the outcome, finding the number valid, makes Akiro say nobody answers.
 		[Fact]
@@ -206,7 +206,7 @@ namespace Game.Tests
 			Assert.Equal("Nobody answers.", fixture.Invoke(() => bubble.Text));
 		}
 
-		// Job 17 rule (the message box of every prompt): the localized message, not its key, is split into the
+		// The message box of every prompt: the localized message, not its key, is split into the
 		// box's two lines; a one-line message stays whole and Message gives its localized text.
 		[Fact]
 		public void AMessageBoxSplitsItsLocalizedMessageIntoTwoLines()

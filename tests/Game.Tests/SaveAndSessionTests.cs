@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 6-8, 13, 19-20 and 37-39: saving, loading, auto-save, leaving, game over, credits, achievements.</summary>
+	/// <summary>Saving, loading, auto-save, leaving, game over, credits, achievements.</summary>
 	[Collection("Game")]
 	public class SaveAndSessionTests
 	{
@@ -45,7 +45,7 @@ namespace Game.Tests
 		private NWSession AwaitNextSession(NWSession old, int frames = 1500) =>
 			StepUntil(() => NWGame.Session is { IsRunning: true, Room: not null, IsAwaiting: false } s && s != old, frames) ? fixture.Invoke(() => NWGame.Session) : null;
 
-		// Jobs 7, 6, 13 and 19: from the pause menu (Esc) the game is saved to slot 1 (Enter, Enter) and loaded back
+		// From the pause menu (Esc) the game is saved to slot 1 (Enter, Enter) and loaded back
 		// from it (Esc, Load Game, Right, Enter); the room, positions, inventory, tags and the combat difficulty come
 		// back, and the difficulty stays offered (AllowHellGag is false from the session script).
 		[Fact]
@@ -109,7 +109,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 6: a save whose major version the session does not accept (or a missing one) starts a new game.
+		// A save whose major version the session does not accept (or a missing one) starts a new game.
 		[Theory]
 		[InlineData("0.1")]
 		[InlineData(null)]
@@ -136,7 +136,7 @@ namespace Game.Tests
 			Assert.Equal("Hall", fixture.Invoke(() => NWGame.Session.Room.Name));
 		}
 
-		// Job 8: an outcome that ends before the auto-save interval (180 s of play) has passed saves nothing; once it
+		// An outcome that ends before the auto-save interval (180 s of play) has passed saves nothing; once it
 		// has passed, the next ended outcome writes slot 0; entering the yard runs save-game, which writes it at once.
 		[Fact]
 		public void AutoSaveWritesSlotZeroAfterTheIntervalAndOnSaveGame()
@@ -164,7 +164,7 @@ namespace Game.Tests
 			Assert.Equal("Yard", fixture.Invoke(() => session.Room.Name));
 		}
 
-		// Jobs 19-20: Esc opens the pause menu; Exit to Main Menu and Accept close the session and show the title.
+		// Esc opens the pause menu; Exit to Main Menu and Accept close the session and show the title.
 		[Fact]
 		public void ExitToMainMenuFromThePauseMenuClosesTheSession()
 		{
@@ -179,7 +179,7 @@ namespace Game.Tests
 			Assert.Null(fixture.Invoke(() => NWGame.Session));
 		}
 
-		// Job 37 + 13: the avatar's death runs the GameOver routine, whose restart-session reloads the last save
+		// The avatar's death runs the GameOver routine, whose restart-session reloads the last save
 		// (the auto-save of the yard) and keeps the difficulty chosen since; with no save it starts a new game.
 		[Theory]
 		[InlineData(true)]
@@ -211,7 +211,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 38: the exit at the left of the hall leads to the closing-credits location; the credits scroll, then
+		// The exit at the left of the hall leads to the closing-credits location; the credits scroll, then
 		// exit-session returns to the title.
 		[Fact]
 		public void TheEndRoomRollsTheCreditsThenReturnsToTheTitle()
@@ -223,7 +223,7 @@ namespace Game.Tests
 			Assert.Null(fixture.Invoke(() => NWGame.Session));
 		}
 
-		// Job 39: meeting Hermann synchronises achievements: the SynchronizeAchievements routine completes the one
+		// Meeting Hermann synchronises achievements: the SynchronizeAchievements routine completes the one
 		// his tag stands for, which is sent to the Steam stand-in as Achievement_<index+1>; without Steam the
 		// synchronisation stays pending (and is retried later).
 		[Fact]

@@ -16,7 +16,7 @@ namespace Game.Tests
 
 		private void Press(Keys key) => fixture.Press(key, 3, 30);
 
-		// Job 5 + 21: New Game boots a session from the shipped Scripts.tsl and AnimationData.xml; its EntryPoint
+		// New Game boots a session from the shipped Scripts.tsl and AnimationData.xml; its EntryPoint
 		// enters the first room with Akiro and the Professor, who talk (Enter closes each bubble), then the A key
 		// walks the avatar inside the walk area.
 		[Fact]
@@ -48,7 +48,7 @@ namespace Game.Tests
 			Assert.True(room.WalkArea.IsWalkable(end));
 		}
 
-		// Job 5: a mistake in Scripts.tsl stops New Game with the compiler's own message (file, script, line, fault),
+		// A mistake in Scripts.tsl stops New Game with the compiler's own message (file, script, line, fault),
 		// not the session's complaint that it never booted.
 		[Fact]
 		public void AScriptErrorSurfacesFromNewGameWithTheCompilersMessage()

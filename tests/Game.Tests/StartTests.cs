@@ -13,7 +13,7 @@ namespace Game.Tests
 
 		public StartTests(GameFixture fixture) => this.fixture = fixture;
 
-		// Job 1-3: the splash chain runs from the start to press-to-start, and a key press opens the main title.
+		// The splash chain runs from the start to press-to-start, and a key press opens the main title.
 		[Fact]
 		public void StartReachesTheMainTitle()
 		{

@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Issue 14: each group of statements runs from a script through the real ScriptLibrary and ScriptMachine.
+	/// Each group of statements runs from a script through the real ScriptLibrary and ScriptMachine.
 	/// </summary>
 	[Collection("Game")]
 	public class StatementTests
@@ -38,7 +38,7 @@ namespace Game.Tests
 			return script;
 		}
 
-		// Job 41: branching on states, tags, entities, parents, dice and running routines; property sets,
+		// Branching on states, tags, entities, parents, dice and running routines; property sets,
 		// invoke, random numbers, return and restart.
 		[Fact]
 		public void FlowAndStateStatementsRun()
@@ -99,7 +99,7 @@ restart
 			});
 		}
 
-		// Job 42: rooms, things and dynamic things declare their areas, exits, frames and instances while the
+		// Rooms, things and dynamic things declare their areas, exits, frames and instances while the
 		// session starts.
 		[Fact]
 		public void DeclarationStatementsRegisterAtCompile()
@@ -142,7 +142,7 @@ new-thing Coin*1 #parent:Hall #position:5,6
 			});
 		}
 
-		// Job 42 with the game's own declarations: terrain areas, animation data and arm frames.
+		// With the game's own declarations: terrain areas, animation data and arm frames.
 		[Fact]
 		public void GameDeclarationStatementsRunInTheirDeclaration()
 		{
@@ -159,7 +159,7 @@ new-thing Coin*1 #parent:Hall #position:5,6
 			});
 		}
 
-		// Job 43: placing, putting, re-parenting and emptying inventories.
+		// Placing, putting, re-parenting and emptying inventories.
 		[Fact]
 		public void PlacementStatementsMoveThingsBetweenInventories()
 		{
@@ -193,7 +193,7 @@ unparent Cup
 			});
 		}
 
-		// Job 43 with the game's own statements: Akiro picks a thing up; the avatar drops it where it stands.
+		// With the game's own statements: Akiro picks a thing up; the avatar drops it where it stands.
 		[Fact]
 		public void PickupAndDropMoveThingsThroughTheAvatar()
 		{
@@ -213,7 +213,7 @@ unparent Cup
 			});
 		}
 
-		// Job 44: moving, approaching, patrols, waypoints, acting, tweens and flips; awaited ones hold the script.
+		// Moving, approaching, patrols, waypoints, acting, tweens and flips; awaited ones hold the script.
 		// (The partner follows the avatar in group mode, so Hermann is the one moved.)
 		[Fact]
 		public void MovementAndActingStatementsRun()
@@ -258,7 +258,7 @@ walk-around Hermann waypoints 200,140;240,140 interval 100|200");
 			});
 		}
 
-		// Job 51: save-game saves at the next update, synchronize-achievements hands the achievements to the
+		// Save-game saves at the next update, synchronize-achievements hands the achievements to the
 		// platform, restart-session loads the save into a new session and exit-session leaves for the title.
 		[Fact]
 		public void SessionControlStatementsRun()

@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Jobs 45-50: each group of statements runs from a routine compiled by the real ScriptLibrary against a
+	/// Each group of statements runs from a routine compiled by the real ScriptLibrary against a
 	/// new game's session and executed by its ScriptMachine.
 	/// </summary>
 	[Collection("Game")]
@@ -53,7 +53,7 @@ namespace Game.Tests
 			return (session, script);
 		}
 
-		// Job 45: speech bubbles, option blocks and menus, messages, subtitles, overlay texts and control help.
+		// Speech bubbles, option blocks and menus, messages, subtitles, overlay texts and control help.
 		[Fact]
 		public void DialogueAndTextStatementsShowTheirText()
 		{
@@ -113,7 +113,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 46: close-ups, image close-ups, empty scenes and the telephone hold the routine while they are shown;
+		// Close-ups, image close-ups, empty scenes and the telephone hold the routine while they are shown;
 		// show-inventory pushes the inventory and pop-scene takes it off.
 		[Fact]
 		public void ScreenStatementsHoldTheRoutineWhileShown()
@@ -143,7 +143,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 47: cues declared and played from a routine, paused and resumed with the other sounds, stopped; songs
+		// Cues declared and played from a routine, paused and resumed with the other sounds, stopped; songs
 		// played, paused, faded and stopped; master volumes faded and reset.
 		[Fact]
 		public void SoundStatementsDriveCuesSongsAndVolumes()
@@ -203,7 +203,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 48: screen fades, brightness, colour reduction, the pillarbox, the flashback effect, explosions, blood
+		// Screen fades, brightness, colour reduction, the pillarbox, the flashback effect, explosions, blood
 		// and vibration.
 		[Fact]
 		public void ScreenEffectStatementsChangeTheScreen()
@@ -246,7 +246,7 @@ namespace Game.Tests
 			Assert.True(fixture.StepUntil(() => !session.Environment.FlashbackEffect.IsRunning && !session.IsScreenTransitionRunning, 200));
 		}
 
-		// Job 49: enemies join and leave combat, combat begins and ends, fallen enemies revive, firearms recharge;
+		// Enemies join and leave combat, combat begins and ends, fallen enemies revive, firearms recharge;
 		// the professor's soul leaves and returns to his body; suggestion begins and ends.
 		[Fact]
 		public void CombatAndAstralStatementsChangeTheSessionState()
@@ -298,7 +298,7 @@ namespace Game.Tests
 			fixture.Invoke(() => Assert.False(session.Professor.IsInTrance));
 		}
 
-		// Job 50: a goal is added once; checking steps it, and completing a main goal (not silently) asks for the
+		// A goal is added once; checking steps it, and completing a main goal (not silently) asks for the
 		// journal notice.
 		[Fact]
 		public void GoalStatementsAddAndStepGoals()

@@ -38,7 +38,7 @@ namespace Game.Tests
 
 		public WorldTests(GameFixture fixture) => this.fixture = fixture;
 
-		// Job 43: a thing is in one inventory at a time; moving it re-parents it, and an item leaving a
+		// A thing is in one inventory at a time; moving it re-parents it, and an item leaving a
 		// character's inventory leaves its hands.
 		[Fact]
 		public void MovingAThingBetweenInventoriesChangesItsParent()
@@ -68,7 +68,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 7/6: persistent properties are written under their storage names and read back; values equal to
+		// Persistent properties are written under their storage names and read back; values equal to
 		// their defaults are left out and come back as the defaults.
 		[Fact]
 		public void PersistentPropertiesSurviveASaveRoundTrip()
@@ -109,7 +109,7 @@ namespace Game.Tests
 			});
 		}
 
-		// Job 21/48: the room camera follows the avatar and stops where the view would leave the room.
+		// The room camera follows the avatar and stops where the view would leave the room.
 		[Fact]
 		public void CameraFollowsTheAvatarWithinTheRoom()
 		{
@@ -130,7 +130,7 @@ namespace Game.Tests
 			Assert.Equal(new RectangleF(0, 70, 320, 180), camera.BoundingBox);
 		}
 
-		// Job 21: a character walks to a point inside its walk area, and a point outside it takes the character
+		// A character walks to a point inside its walk area, and a point outside it takes the character
 		// only to the edge of the area.
 		[Fact]
 		public void CharacterWalksToAPointWithinTheWalkArea()

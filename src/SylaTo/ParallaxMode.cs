@@ -1,0 +1,9 @@
+namespace SylaTo
+{
+	public enum ParallaxMode
+	{
+		Manual,
+		Auto,
+		Disabled,
+	}
+}
