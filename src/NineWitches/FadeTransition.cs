@@ -19,7 +19,7 @@ namespace NineWitches
 		/// <summary>
 		/// Covers the whole screen only if the screen uses a 320x180 coordinate space.
 		/// </summary>
-		private readonly Rectangle rect = new Rectangle(0, 0, 320, 180);
+		private readonly Rectangle rect = new Rectangle(0, 0, GameConfig.BaseWidth, GameConfig.BaseHeight);
 
 		public TweenStyle TweenStyle { get; set; } = TweenStyle.QuadraticEaseIn;
 

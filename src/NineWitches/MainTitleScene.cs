@@ -175,8 +175,8 @@ namespace NineWitches
         {
             base.OnInitialize();
 
-            Width = 320;
-            Height = 180;
+            Width = GameConfig.BaseWidth;
+            Height = GameConfig.BaseHeight;
         }
 
         protected override void OnInvalidate()

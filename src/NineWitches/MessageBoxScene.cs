@@ -163,7 +163,7 @@ namespace NineWitches
             buttonAccept.Position = position;
             // Centers the first line vertically in a 180-pixel-high virtual screen: a
             // 20-pixel-high message gets Y = 80.
-            message.PositionY = (180 - message.BoundingBox.Height) / 2;
+            message.PositionY = (GameConfig.BaseHeight - message.BoundingBox.Height) / 2;
             if (!message2.IsEmpty)
             {
                 // The second line starts at the bottom edge of the first.

@@ -13,7 +13,7 @@ namespace NineWitches
 {
     public class NWGame : TinyGame
     {
-        public NWGame() : base("Content", 320, 180)
+        public NWGame() : base("Content", GameConfig.BaseWidth, GameConfig.BaseHeight)
         {
             GameConfig.CommitHash = "17ceb0226";
             // These checks fail fast, because the constructor and UpdateInput read from the
@@ -312,7 +312,7 @@ namespace NineWitches
 
             prohibitionIcon = new UIProhibitionIcon();
             // The UI camera covers 320x180, the same logical size passed to the base constructor.
-            UICamera = new Camera(320, 180);
+            UICamera = new Camera(GameConfig.BaseWidth, GameConfig.BaseHeight);
             Shaders = new ShaderInfo(Content);
             InputEngine.Reset();
 

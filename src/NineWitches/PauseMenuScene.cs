@@ -46,8 +46,8 @@ namespace NineWitches
         {
             base.OnInitialize();
             // The pause menu lays out on a fixed 320 by 180 area.
-            Width = 320;
-            Height = 180;
+            Width = GameConfig.BaseWidth;
+            Height = GameConfig.BaseHeight;
         }
 
         protected override void OnLoadContent()

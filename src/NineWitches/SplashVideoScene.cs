@@ -52,7 +52,7 @@ namespace NineWitches
                 {
                     SpriteBatchHelper.Begin(SpriteBatchCamera.UI, SamplerState.LinearClamp);
                     // The video is stretched to the 320x180 virtual resolution.
-                    TinyGame.Instance.SpriteBatch.Draw(texture, new Rectangle(0, 0, 320, 180), Color.White);
+                    TinyGame.Instance.SpriteBatch.Draw(texture, new Rectangle(0, 0, GameConfig.BaseWidth, GameConfig.BaseHeight), Color.White);
                     SpriteBatchHelper.End();
                 }
             }

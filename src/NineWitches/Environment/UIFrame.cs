@@ -46,7 +46,7 @@ namespace NineWitches.Environment
                         break;
                     default:
                         // None, or any other value, uses the whole 320 by 180 screen.
-                        FrameArea = new RectangleF(0, 0, 320, 180);
+                        FrameArea = new RectangleF(0, 0, GameConfig.BaseWidth, GameConfig.BaseHeight);
                         break;
                 }
             }

@@ -131,7 +131,7 @@ namespace NineWitches.UI
             control.PositionY = position.Y;
 
             // Centres the combined width on a 320-pixel screen.
-            float x = (320 - width) / 2;
+            float x = (GameConfig.BaseWidth - width) / 2;
 
             texts[0].PositionX = x;
             x += texts[0].BoundingBox.Width;

@@ -19,7 +19,7 @@ namespace NineWitches.UI
             // The top bar starts fully above the screen, and the bottom bar starts at y 180, just
             // off the bottom edge.
             topImage.PositionY = -topImage.BoundingBox.Height;
-            bottomImage.PositionY = 180;
+            bottomImage.PositionY = GameConfig.BaseHeight;
         }
 
         protected override void OnDraw(GameTime gameTime)
@@ -61,7 +61,7 @@ namespace NineWitches.UI
                 bottomTween.Start(
                     TweenStyle.Linear,
                     bottomImage.PositionY,
-                    180,
+                    GameConfig.BaseHeight,
                     immediate ? 1 : 350,
                     () => IsVisible = false);
 
@@ -101,7 +101,7 @@ namespace NineWitches.UI
                 bottomTween.Start(
                     TweenStyle.CubicEaseOut,
                     bottomImage.PositionY,
-                    180 - bottomImage.BoundingBox.Height,
+                    GameConfig.BaseHeight - bottomImage.BoundingBox.Height,
                     duration);
 
                 bottomImage.Tweens.PositionYTween = bottomTween;
