@@ -189,23 +189,23 @@ namespace NineWitches
             {
                 return new Vector2[] { destination };
             }
-            var point = WalkArea.FindPath(Position, destination, IgnoreObstacles, ColliderBlockingLevel);
+            var path = WalkArea.FindPath(Position, destination, IgnoreObstacles, ColliderBlockingLevel);
 
             // A null or empty path means no route. It is passed on unchanged so the caller sees
             // the failure.
-            if (point == null || point.Length == 0) return point;
+            if (path == null || path.Length == 0) return path;
 
             // The path from the walk area may stop short of an unreachable destination. In this
             // case the exact destination is appended, unless the path already ends within 1 unit
             // of it.
             if (IgnoreWalkArea || limit == MoveToLimit.AnyEnd)
             {
-                var list = new List<Vector2>(point);
+                var list = new List<Vector2>(path);
                 if (Vector2.Distance(destination, list[list.Count - 1]) >= 1) list.Add(destination);
                 return list.ToArray();
             }
 
-            return point;
+            return path;
         }
 
         //##############################
