@@ -44,7 +44,7 @@ namespace TinyEngine
         {
             bool wasCurrent = Animation.CurrentFrame == Items[index];
             base.RemoveItem(index);
-            if (wasCurrent && Count > 0) Animation.GoTo(FramePosition.FirstFrame);
+            if (wasCurrent) Animation.GoTo(FramePosition.FirstFrame);
             Animation.Invalidate();
         }
 

@@ -130,14 +130,11 @@ namespace TinyEngine
 
             // A Count of 0 or less never stops the Blinker.
             if (Count > 0) counter++;
+            // The last switch is still made below; the run then ends with Count kept for Restart.
             if (Count > 0 && Count == counter)
-            {
-                // The last switch is made, then the run ends with Count kept for Restart.
-                CurrentValue = CurrentValue.Equals(value1) ? value2 : value1;
                 IsRunning = false;
-                return;
-            }
-            elapsedInterval = Interval;
+            else
+                elapsedInterval = Interval;
 
             //Adjust values
             CurrentValue = CurrentValue.Equals(value1) ? value2 : value1;

@@ -52,7 +52,7 @@ namespace NineWitches.UI
         /// <summary>
         /// Gets the current elapsed time.
         /// </summary>
-        public int ElapsedTime { get => elapsedTime; private set => elapsedTime = value; }
+        public int ElapsedTime => elapsedTime;
 
         /// <summary>
         /// Hides this instance.
