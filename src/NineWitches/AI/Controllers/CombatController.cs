@@ -46,11 +46,11 @@ namespace NineWitches.AI.Controllers
 				Vector2 boundsCenterPosition;
 				if (hostHitBox.GetPoint(RectanglePoint.Bottom).X < enemyHitBox.GetPoint(RectanglePoint.Bottom).X)
 				{
-					boundsCenterPosition = CalculatePosition(Side.Right, hostHitBox, enemyHitBox);
+					boundsCenterPosition = CalculatePosition(Side.Left, hostHitBox, enemyHitBox);
 				}
 				else
 				{
-					boundsCenterPosition = CalculatePosition(Side.Left, hostHitBox, enemyHitBox);
+					boundsCenterPosition = CalculatePosition(Side.Right, hostHitBox, enemyHitBox);
 				}
 				// If the near side falls outside the walk area, the opposite side is tried; that
 				// one is returned without checking.
@@ -58,11 +58,11 @@ namespace NineWitches.AI.Controllers
 				{
 					if (hostHitBox.X < enemyHitBox.X)
 					{
-						boundsCenterPosition = CalculatePosition(Side.Left, hostHitBox, enemyHitBox);
+						boundsCenterPosition = CalculatePosition(Side.Right, hostHitBox, enemyHitBox);
 					}
 					else
 					{
-						boundsCenterPosition = CalculatePosition(Side.Right, hostHitBox, enemyHitBox);
+						boundsCenterPosition = CalculatePosition(Side.Left, hostHitBox, enemyHitBox);
 					}
 				}
 				return boundsCenterPosition;
