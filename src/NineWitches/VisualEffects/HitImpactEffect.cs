@@ -34,10 +34,8 @@ namespace NineWitches.VisualEffects
         protected override void OnStart()
         {
             base.OnStart();
-            // OnStart resets the burst to 4 particles, so Start must set ParticlesPerBurst after
-            // this runs or the material count is lost; Start() is therefore called last.
+            // The burst size is left as Start set it from the material and impact.
             particles.MaximumBursts = 1;
-            particles.ParticlesPerBurst = 4;
             particles.Origin = spawnPosition;
             particles.OriginRadius = new Vector2(3);
         }
