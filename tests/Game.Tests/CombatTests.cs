@@ -1,7 +1,10 @@
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using NineWitches;
+using NineWitches.AI.Controllers;
 using NineWitches.Characters;
 using NineWitches.Items;
+using NineWitches.VisualEffects;
 using SylaTo;
 using TinyEngine;
 using Xunit;
@@ -103,6 +106,48 @@ namespace Game.Tests
 				Assert.True(akiro.UseItem());
 				Assert.Equal(1, soldier.HitCount);
 				Assert.Equal(health - 3, soldier.Health);
+			});
+		}
+
+		// A bullet's impact on wood bursts 8 splinters, where a plain hit bursts 4.
+		[Fact]
+		public void ABulletsImpactBurstsByTheTargetsMaterial()
+		{
+			var session = StartAmbush();
+			var soldier = session.GetEntity<Soldier>("Soldier");
+			fixture.Invoke(() =>
+			{
+				soldier.Material = Material.Wood;
+				((Nambu)session.Akiro.Item).ForceJam = true;
+				Assert.True(session.Akiro.UseItem());
+			});
+			Assert.True(fixture.StepUntil(() => soldier.HitCount == 1, 120));
+			fixture.Invoke(() =>
+			{
+				var particles = (ParticleEffect)typeof(HitImpactEffect).GetField("particles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(session.HitImpacts[0]);
+				Assert.Equal(8, particles.ParticlesPerBurst);
+			});
+		}
+
+		// A dog that fights Akiro from his left charges to his near, left side.
+		[Fact]
+		public void ADogChargesToTheNearSideOfItsEnemy()
+		{
+			var session = StartAmbush();
+			GermanDog dog = null;
+			fixture.Invoke(() =>
+			{
+				dog = new GermanDog("Dog") { MaximumHealth = 10, HitArea = new Rectangle(0, 0, 16, 8) };
+				session.Room.Inventory.Add(dog);
+				dog.Position = new Vector2(100, 150);
+				Assert.True(session.AddEnemy(dog));
+			});
+			// One frame lets the dog take Akiro as its enemy.
+			fixture.Step();
+			fixture.Invoke(() =>
+			{
+				var attackPosition = (Vector2?)typeof(CombatController<Dog>).GetMethod("GetMeleeAttackPosition", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dog.Controller, null);
+				Assert.True(attackPosition.Value.X < session.Akiro.HitBox.Left);
 			});
 		}
 
