@@ -57,6 +57,18 @@ namespace Game.Tests
 			// Walking on through the Hall's exit into the Yard and on to its gate (x 220-260), whose
 			// routine Yard-Ambush begins a fight.
 			Assert.True(Hold(Keys.D, () => session.IsCombatInProgress, 1500));
+
+			// The Yard's sky runs its birds timer once a frame, by the frame's time.
+			fixture.Invoke(() =>
+			{
+				var sky = session.Environment.Sky;
+				var birdsTimer = (TinyTimer)typeof(NineWitches.Environment.Sky).GetField("birdsTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sky);
+				var frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
+				sky.Update(frame);
+				var elapsed = birdsTimer.ElapsedTime;
+				sky.Update(frame);
+				Assert.Equal(elapsed + 16, birdsTimer.ElapsedTime);
+			});
 		}
 
 		/// <summary>A new game walked through the Hall's exit to the telephone in the Yard.</summary>

@@ -233,13 +233,8 @@ namespace NineWitches.Environment
         // Overrides
         protected override void OnUpdate(GameTime gameTime)
         {
-            // UpdateClearSky already runs the birds timer, and the same step repeats below, so the
-            // timer advances twice per frame.
+            // UpdateClearSky also runs the birds timer.
             UpdateClearSky(gameTime);
-
-            // If the Birds timer isn't triggered, launch it
-            if (birdsTimer.State == RunningState.Stopped) birdsTimer.Start(GameHelper.RandomNext(25000, 90000), SendBirds);
-            else birdsTimer.Update(gameTime);
         }
 
         #endregion
