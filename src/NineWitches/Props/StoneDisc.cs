@@ -56,9 +56,13 @@ namespace NineWitches.Props
             groundMound.Start(this.BoundingBox);
             this.AddVisualEffect(groundMound);
 
-            // Rises 4 pixels over 100 ms, repeated twice with easing, applied as the Y tween.
-            this.verticalTween.Start(TweenStyle.QuadraticEaseInOut, this.PositionY, this.PositionY - 4, 100, 2);
-            this.Tweens.PositionYTween = this.verticalTween;
+            // Rises 4 pixels over 100 ms, repeated twice with easing, applied as the Y tween. A hop
+            // in progress is not restarted, so it never starts from a raised position.
+            if (!this.verticalTween.IsRunning)
+            {
+                this.verticalTween.Start(TweenStyle.QuadraticEaseInOut, this.PositionY, this.PositionY - 4, 100, 2);
+                this.Tweens.PositionYTween = this.verticalTween;
+            }
         }
 
         /// <summary>
