@@ -32,6 +32,8 @@ namespace NineWitches
       BackgroundWood = this["BackgroundWood"];
       BloodVignette = this["BloodVignette"];
       BottomLayerShade = this["BottomLayerShade"];
+      ButtonBackLeft = this["ButtonBackLeft"];
+      ButtonBackRight = this["ButtonBackRight"];
       ButtonLeftArrow = this["ButtonLeftArrow"];
       ButtonRightArrow = this["ButtonRightArrow"];
       ChapterOrnament = this["ChapterOrnament"];
